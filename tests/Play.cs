@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as play/ does, with PlayerPrefs in a fresh temporary file, and feeds it the
+/// commands that a player's taps become.
+/// </summary>
+public abstract class Play : IDisposable
+{
+    protected readonly string prefs = Path.Combine(Path.GetTempPath(), "td-prefs-" + Guid.NewGuid() + ".txt");
+
+    protected Play()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
+        Host.Start();
+    }
+
+    /// <summary>Runs the commands and returns what any `show` among them printed.</summary>
+    protected string Do(params string[] commands)
+    {
+        var output = new StringWriter();
+        foreach (string command in commands) Host.Exec(command, output);
+        return output.ToString();
+    }
+
+    /// <summary>Quits and starts the game again on the same saved PlayerPrefs.</summary>
+    protected void Restart()
+    {
+        Do("quit");
+        Host.Start();
+    }
+
+    protected static T Find<T>() where T : Component
+        => Engine.Live().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).First(c => c != null);
+
+    protected static GameObject Named(string name) => Engine.Live().First(g => g.name == name);
+
+    protected static string Text(string name) => Named(name).GetComponent<UnityEngine.UI.Text>().text;
+
+    /// <summary>Opens a level from the level list, as a player would.</summary>
+    protected void OpenLevel(int mapShiftsRight, string choose = "chooseLevelOne")
+    {
+        Do("click Menu.StartNextScene", "frames 2");
+        for (int i = 0; i < mapShiftsRight; i++) Do("click LevelSelection.MapShiftRight");
+        Do("click LevelSelection.PromptOutLevelSelection", "click LevelSelection." + choose, "frames 12");
+    }
+
+    public void Dispose()
+    {
+        Assert.Empty(Engine.Errors);
+        File.Delete(prefs);
+    }
+}
