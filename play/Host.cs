@@ -112,6 +112,7 @@ public static class Host
         if (g.GetComponent<Image>() is Image image && image.enabled) line.Add("sprite=" + (image.sprite?.name ?? "none"));
         if (g.GetComponent<RawImage>() is RawImage raw && raw.enabled) line.Add("texture=" + (raw.texture?.name ?? "none") + " alpha=" + F(raw.color.a));
         if (g.GetComponent<Slider>() is Slider slider) line.Add("slider=" + F(slider.value));
+        if (g.GetComponent<Camera>() is Camera camera) line.Add("fieldOfView=" + F(camera.fieldOfView));
         if (g.GetComponent<AudioSource>() is AudioSource audio && audio.isPlaying) line.Add("playing=" + audio.clip.name + " volume=" + F(audio.volume));
         line.Add("at " + g.transform.position);
         output.WriteLine(string.Join("  ", line));

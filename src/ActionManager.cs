@@ -325,13 +325,13 @@ public class ActionManager : MonoBehaviour
             if (statue == Statue.ModifyTower)
             {
                 // All children are switched on first and then filtered, so the child order in the
-                // hierarchy matters. Arrow towers keep only the last child. Machine gun, inferno
-                // and aura hide child index 2.
+                // hierarchy matters. The abandoned tower (Tower.None) keeps only the last child.
+                // Machine gun, inferno and aura hide child index 2.
                 for (int i = 0; i < this.transform.childCount; i++)
                 {
                     this.transform.GetChild(i).gameObject.SetActive(true);
 
-                    if (currPerformingObjectIndex == TowerManager.Tower.TowerArrow && i < this.transform.childCount - 1)
+                    if (currPerformingObjectIndex == TowerManager.Tower.None && i < this.transform.childCount - 1)
                     {
                         this.transform.GetChild(i).gameObject.SetActive(false);
                     }

@@ -102,6 +102,9 @@ public class CameraController : MonoBehaviour
 
                     // Unity requires the field of view to stay strictly between 0 and 180.
                     GetComponent<Camera>().fieldOfView = Mathf.Clamp(GetComponent<Camera>().fieldOfView, 0.1f, 179.9f);
+
+                    // The pan bounds follow the zoom.
+                    DetermineCameraScale();
                 }
 
                 timer = 0;

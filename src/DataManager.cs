@@ -110,14 +110,14 @@ public class DataManager : MonoBehaviour
         {
             for (int j = 0; j < playerProgress[i].Length; j++)
             {
-                // Both branches store 1, so a reset unlocks every level.
+                // A reset leaves only the first level of each map unlocked, as on a fresh start.
                 if (j == 0)
                 {
                     playerProgress[i][j] = 1;
                 }
                 else
                 {
-                    playerProgress[i][j] = 1;
+                    playerProgress[i][j] = 0;
                 }
             }
         }

@@ -845,18 +845,15 @@ public class Tower : MonoBehaviour
                 break;
             case TowerManager.Tower.TowerMachineGun:
                 PlayerStatue.currency += (towerManager.towerArrowPrice + towerManager.towerCannonPrice) * level * returnGold;
-                PromptOutCurrencyNotification((towerManager.towerArrowPrice + towerManager.towerCannonPrice) / 2f);
+                PromptOutCurrencyNotification(towerManager.towerArrowPrice + towerManager.towerCannonPrice);
                 break;
             case TowerManager.Tower.TowerInferno:
-                PlayerStatue.currency += (towerManager.towerArrowPrice + towerManager.towerLaserPrice) * level * returnGold;
-                PromptOutCurrencyNotification((towerManager.towerArrowPrice + towerManager.towerLaserPrice) / 2f);
-                // The notification amount uses a fixed 0.2 factor and the price passed in, not
-                // returnGold, so it can differ from what is credited. For combined towers half the
-                // summed price is passed in.
+                PlayerStatue.currency += (towerManager.towerCannonPrice + towerManager.towerLaserPrice) * level * returnGold;
+                PromptOutCurrencyNotification(towerManager.towerCannonPrice + towerManager.towerLaserPrice);
                 break;
             case TowerManager.Tower.TowerAura:
-                PlayerStatue.currency += (towerManager.towerCannonPrice + towerManager.towerLaserPrice) * level * returnGold;
-                PromptOutCurrencyNotification((towerManager.towerCannonPrice + towerManager.towerLaserPrice) / 2f);
+                PlayerStatue.currency += (towerManager.towerArrowPrice + towerManager.towerLaserPrice) * level * returnGold;
+                PromptOutCurrencyNotification(towerManager.towerArrowPrice + towerManager.towerLaserPrice);
                 break;
         }
     }
@@ -865,7 +862,7 @@ public class Tower : MonoBehaviour
     {
         if (notification != null)
         {
-            notification.GetComponent<Notification>().SetText("+ " + (currency * level * 0.2f).ToString());
+            notification.GetComponent<Notification>().SetText("+ " + (currency * level * returnGold).ToString());
             notification.GetComponent<Notification>().SetColor(0, 1, 0);
         }
     }
