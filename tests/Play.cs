@@ -50,6 +50,20 @@ public abstract class Play : IDisposable
         Do("click LevelSelection.PromptOutLevelSelection", "click LevelSelection." + choose, "frames 12");
     }
 
+    /// <summary>Taps a node, picks a tower in the shop and confirms; the path check runs a frame later.</summary>
+    protected void Build(string node, string purchase = "PurchaseArrowTower")
+        => Do("tap " + node, "click ShopManager." + purchase, "frames 1", "click ShopManager.ConfirmAction", "frames 2");
+
+    /// <summary>Lost City's first level with three arrow towers, played until the result shows.</summary>
+    protected void WinLostCityOne()
+    {
+        Do("seed 3");
+        OpenLevel(1);
+        foreach (string node in new[] { "Node_5", "Node_8", "Node_11" }) Build(node);
+        Do("click WaveManager.StartWave");
+        for (int i = 0; i < 120 && !Named("ScoreBoard").activeSelf; i++) Do("wait 1");
+    }
+
     public void Dispose()
     {
         Assert.Empty(Engine.Errors);

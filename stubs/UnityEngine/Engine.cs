@@ -25,7 +25,7 @@ namespace UnityEngine
         static AsyncOperation asyncLoad;
         internal static bool building;
         internal static long frame;
-        internal static double time => frame * Time.deltaTime;
+        internal static double time => frame * (double)Time.deltaTime;
 
         public static string SceneName { get; private set; }
         public static bool HasQuit { get; internal set; }

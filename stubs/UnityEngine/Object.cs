@@ -49,7 +49,8 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelf = true, isPrefab, persistent;
+        internal bool isPrefab, persistent;
+        public bool activeSelf { get; internal set; } = true;
 
         public Transform transform { get; }
         public int layer;
