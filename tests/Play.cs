@@ -40,6 +40,8 @@ public abstract class Play : IDisposable
 
     protected static GameObject Named(string name) => Engine.Live().First(g => g.name == name);
 
+    protected static GameObject Maybe(string name) => Engine.Live().FirstOrDefault(g => g.name == name);
+
     protected static string Text(string name) => Named(name).GetComponent<UnityEngine.UI.Text>().text;
 
     /// <summary>Opens a level from the level list, as a player would.</summary>
@@ -66,7 +68,7 @@ public abstract class Play : IDisposable
 
     public void Dispose()
     {
-        Assert.Empty(Engine.Errors);
+        Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
         File.Delete(prefs);
     }
 }

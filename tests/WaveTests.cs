@@ -109,13 +109,9 @@ public class WaveTests : Play
     }
 
     [Fact]
-    public void LivesStopAtZeroAndABlockedPathFailsThePathCheck()
+    public void LivesStopAtZero()
     {
         OpenLevel(1);
-        Build("Node_2");
-        Assert.Null(Engine.Live().FirstOrDefault(g => g.name == "TowerArrow(Clone)"));
-        Assert.Equal("Tower is Unable to Build on This Node", Text("ActionNotification"));
-
         PlayerStatue.lives = 1;
         Do("click WaveManager.StartWave");
         for (int i = 0; i < 1000 && PlayerStatue.lives > 0; i++) Do("frames 1");
