@@ -1,0 +1,169 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class PauseResultTutorialCameraTests : Play
+{
+    static float Countdown() => Find<SpawnManager>().GetCountDown();
+
+    [Fact]
+    public void PauseFreezesTheLevelAndItsMenusLeadToSettingsInstructionsAndLevelSelection()
+    {
+        OpenLevel(1);
+        Do("frames 1");
+        Assert.Equal(("20", "300"), (Text("LivesText"), Text("CurrencyText")));
+        Do("key Escape", "frames 1");
+        Assert.True(PlayerStatue.isPausing && Named("PauseMenu").activeSelf);
+        float countdown = Countdown();
+        Do("wait 2");
+        Assert.Equal(countdown, Countdown());
+        Do("click PlayerStatue.PauseResumeScreen", "frames 1");
+        Assert.False(PlayerStatue.isPausing || Named("PauseMenu").activeSelf);
+        Assert.True(Countdown() < countdown);
+
+        Do("app-pause", "frames 1");
+        Assert.True(PlayerStatue.isPausing && Named("PauseMenu").activeSelf);
+        Do("click PlayerStatue.ForwardToSettingMenu");
+        Assert.True(Named("SettingMenu").activeSelf && !Named("PauseMenu").activeSelf);
+        Do("click SoundManager.ReturnMenu");
+        Assert.True(!Named("SettingMenu").activeSelf && Named("PauseMenu").activeSelf);
+        Do("key Escape", "frames 1");
+        Assert.False(PlayerStatue.isPausing);
+
+        Do("click PlayerStatue.PromptOutInstruction", "click PlayerStatue.PromptOutTowerInstruction", "frames 1", "click Instruction.ShiftLeftInstruction", "frames 1");
+        Assert.True(PlayerStatue.isPausing);
+        Assert.Contains("texture=AbandonedTowerPage", Do("show Tower_Show_Detail"));
+        Do("click Instruction.ReturnInstruction", "click PlayerStatue.PromptOutInstruction", "frames 1");
+        Assert.False(PlayerStatue.isPausing || Named("InstructionList").activeSelf);
+
+        Do("key Escape", "frames 1", "click PlayerStatue.QuitScene", "frames 1");
+        Assert.Equal("Level_Selection", Engine.SceneName);
+    }
+
+    [Fact]
+    public void LivesRunningOutShowsYouLoseWithItsSoundOnceAndReturnGoesToLevelSelection()
+    {
+        OpenLevel(1);
+        PlayerStatue.lives = 1;
+        Do("click WaveManager.StartWave");
+        for (int i = 0; i < 1000 && !Named("ScoreBoard").activeSelf; i++) Do("frames 1");
+        Do("frames 1");
+        Assert.Equal("You Lose!", Text("ResultTitle"));
+        Assert.StartsWith("HP Remaining            : 0\nGolds Remaining       : ", Text("ResultDetails"));
+        Assert.Contains("playing=LoseSound", Do("show ScoreBoard"));
+        Assert.All(Named("Stars").GetComponentsInChildrenOf<RawImage>(), s => Assert.Equal("StarEmpty", s.texture.name));
+        Do("wait 4");
+        Assert.DoesNotContain("playing=LoseSound", Do("show ScoreBoard"));
+        Do("click ScoreBoard.ReturnMenu", "frames 1");
+        Assert.Equal("Level_Selection", Engine.SceneName);
+    }
+
+    [Fact]
+    public void AWinScoresAStarForEachGoalMetAndPauseCannotBeToggledAfterTheResult()
+    {
+        Do("seed 3");
+        OpenLevel(1);
+        foreach (string node in new[] { "Node_5", "Node_8", "Node_11" }) Build(node);
+        PlayerStatue.lives = 10;
+        Do("click WaveManager.StartWave");
+        for (int i = 0; i < 120 && !Named("ScoreBoard").activeSelf; i++) Do("wait 1");
+        Do("frames 1");
+        Assert.Equal("You Win!", Text("ResultTitle"));
+        Assert.Equal(new[] { "Star", "Star", "StarEmpty" }, Named("Stars").GetComponentsInChildrenOf<RawImage>().Select(s => s.texture.name));
+        Assert.Contains("playing=WinSound", Do("show ScoreBoard"));
+        Do("key Escape", "frames 1");
+        Assert.True(PlayerStatue.isPausing);
+        Assert.False(Named("PauseMenu").activeSelf);
+    }
+
+    [Fact]
+    public void TheTutorialStartsPausedAndSkipUnpauses()
+    {
+        OpenLevel(0);
+        Assert.Equal("Kingdom_Level1", Engine.SceneName);
+        Assert.True(PlayerStatue.isPausing && Named("TutorialRequest").activeSelf);
+        Do("click Tutorial.SkipTutorial", "frames 1");
+        Assert.False(PlayerStatue.isPausing || Named("Tutorial").activeSelf);
+        float countdown = Countdown();
+        Do("wait 1");
+        Assert.True(Countdown() < countdown);
+    }
+
+    [Fact]
+    public void TutorialStepsAdvanceByTapOnlyOnTextAndWaitForThePlayersActionWhileHoldingTheCountdown()
+    {
+        OpenLevel(0);
+        Do("click Tutorial.ProceedTutorial", "frames 1");
+        Assert.Equal("Hey~ I will\nteach you\nhow to play.", Text("TutorialChat"));
+        for (int i = 0; i < 3; i++) Do("click Tutorial.ProceedNextStepTutorial", "frames 2");
+        Assert.Equal("Let's try to build\na tower now!", Text("TutorialChat"));
+        Assert.False(PlayerStatue.isPausing);
+        Do("click Tutorial.ProceedNextStepTutorial", "wait 2");
+        Assert.Equal("Let's try to build\na tower now!", Text("TutorialChat"));
+        Assert.InRange(Countdown(), 19.9f, 20f);
+
+        Build("Node_5");
+        Do("frames 3");
+        Assert.Equal("Great Jobs!\nYou success to build tower.", Text("TutorialChat"));
+        Assert.True(PlayerStatue.isPausing);
+        for (int i = 0; i < 9; i++) Do("click Tutorial.ProceedNextStepTutorial", "frames 2");
+        Assert.Equal("Click on it", Text("TutorialChat"));
+        Do("wait 1");
+        Assert.InRange(Countdown(), 19.9f, 20f);
+        Do("click WaveManager.StartWave", "frames 2");
+        Assert.Equal("Well Done!", Text("TutorialChat"));
+        Do("wait 2");
+        Assert.False(Named("TutorialPanel").activeSelf);
+    }
+
+    [Fact]
+    public void OneFingerPansWithinBoundsThatFollowTheZoomTwoFingersZoomWithinLimits()
+    {
+        OpenLevel(1);
+        Transform cam = Named("CameraController").transform;
+        Camera camera = cam.GetComponent<Camera>();
+        Do("touch 100 0", "frames 1");
+        Assert.Equal(4f - 100f / 0.02f / 70f * 0.02f, cam.position.x, 3);
+        Assert.Equal(14f, cam.position.y);
+        for (int i = 0; i < 10; i++) Do("touch 100 0", "frames 1");
+        Assert.InRange(cam.position.x, 4f - 10f, 4f - 10f + 1.5f);
+
+        Do("pinch 50", "frames 1");
+        Assert.Equal(55f, camera.fieldOfView, 3);
+        Do("pinch 200", "frames 1");
+        Assert.Equal(55f, camera.fieldOfView, 3);
+        Do("pinch -200", "frames 1");
+        Assert.Equal(75f, camera.fieldOfView, 3);
+        Do("pinch -100", "frames 1");
+        Assert.Equal(75f, camera.fieldOfView, 3);
+
+        for (int i = 0; i < 10; i++) Do("touch 100 0", "frames 1");
+        Assert.InRange(cam.position.x, 4f - 12.5f, 4f - 12.5f + 1.5f);
+        Assert.Equal(14f, cam.position.y);
+    }
+
+    [Fact]
+    public void FiveIdleSecondsCloseTheActionPanelAndRangeRingsButNotWhileBuilding()
+    {
+        OpenLevel(1);
+        Build("Node_5");
+        Do("tap TowerArrow(Clone)", "frames 1");
+        Tower tower = Named("TowerArrow(Clone)").GetComponent<Tower>();
+        Assert.True(tower.lineRenderer.enabled);
+        Do("wait 4");
+        Assert.Equal(200f, Named("ActionManager").transform.position.y);
+        Do("wait 1.2");
+        Assert.Equal(-100f, Named("ActionManager").transform.position.y);
+        Assert.False(tower.lineRenderer.enabled);
+
+        Do("tap Node_8", "wait 6");
+        Assert.Equal(200f, Named("ShopManager").transform.position.y);
+    }
+}
+
+static class ChildImages
+{
+    public static T[] GetComponentsInChildrenOf<T>(this GameObject parent) where T : Component
+        => Enumerable.Range(0, parent.transform.childCount).Select(i => parent.transform.GetChild(i).GetComponent<T>()).ToArray();
+}
