@@ -304,7 +304,7 @@ namespace UnityEngine
         public static int height => 1000;
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -349,7 +349,7 @@ namespace UnityEngine
     {
         static Dictionary<string, string> data;
 
-        public static string FilePath => Environment.GetEnvironmentVariable("PLAYERPREFS_PATH")
+        static string FilePath => Environment.GetEnvironmentVariable("PLAYERPREFS_PATH")
             ?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".tower-defence", "playerprefs.txt");
 
         static Dictionary<string, string> Data => data ??= File.Exists(FilePath)
