@@ -93,6 +93,7 @@ public class PauseResultTutorialCameraTests : Play
     [Fact]
     public void TutorialStepsAdvanceByTapOnlyOnTextAndWaitForThePlayersActionWhileHoldingTheCountdown()
     {
+        Do("seed 5");
         OpenLevel(0);
         Do("click Tutorial.ProceedTutorial", "frames 1");
         Assert.Equal("Hey~ I will\nteach you\nhow to play.", Text("TutorialChat"));
@@ -115,6 +116,35 @@ public class PauseResultTutorialCameraTests : Play
         Assert.Equal("Well Done!", Text("TutorialChat"));
         Do("wait 2");
         Assert.False(Named("TutorialPanel").activeSelf);
+
+        // The wave's end brings the panel back; then each step waits for its own action.
+        string next = "click Tutorial.ProceedNextStepTutorial";
+        foreach (var (commands, chat) in new[]
+        {
+            (new[] { "wait 25" }, "I think you know\nhow to build towers right?"),
+            (new[] { next, "frames 2", next, "frames 3" }, "Let's try to build\nanother tower now!"),
+            (new[] { "tap Node_8", "click ShopManager.PurchaseCannonTower", "frames 1", "click ShopManager.ConfirmAction", "frames 4" }, "Tap the tower"),
+            (new[] { "tap TowerCannon(Clone)", "frames 3" }, "Good job! You can\nsee 4 functions\nprompt out at the bottom side"),
+            (new[] { next, "frames 3" }, "Select the mutate button"),
+            (new[] { "click ActionManager.MutateTower", "frames 3" }, "Nice! You can see\nmutation progress now."),
+            (new[] { next, "frames 3" }, "Let's select the different tower to test the mutation!"),
+            (new[] { "tap TowerArrow(Clone)", "frames 3" }, "After selected,\nclick OK to proceed it"),
+            (new[] { "click MutateManager.MutateConfirm", "frames 3" }, "Well Done!"),
+            (new[] { "wait 40" }, "Since you know how to build and mutate towers"),
+            (new[] { next, "frames 2", next, "frames 3", "tap Node_11", "click ShopManager.PurchaseArrowTower", "frames 1", "click ShopManager.ConfirmAction", "frames 4" }, "Tap the tower"),
+            (new[] { "tap TowerArrow(Clone)", "frames 3" }, "Select the enhance button"),
+            (new[] { "click ActionManager.EnhanceTower", "frames 3" }, "Gratz, you can insert elements\ninto towers now"),
+            (new[] { next, "frames 2", next, "frames 2", next, "frames 3" }, "Go Back and Upgraded tower Now"),
+            (new[] { "click EnhanceManager.EnhanceCancel", "frames 2", "tap TowerArrow(Clone)", "frames 2", "click ActionManager.UpgradeTower", "frames 2", "click ActionManager.UpgradeTower", "frames 3" }, "Select the enhance button"),
+            (new[] { "click ActionManager.EnhanceTower", "frames 3" }, "Select the unlocked socket"),
+            (new[] { "click EnhanceManager.SocketOneNewElement", "frames 3" }, "Try to insert\none element first"),
+            (new[] { "click ShopManager.PurchaseFireElement", "frames 3" }, "After socketed,\nclick OK to proceed it"),
+            (new[] { "click EnhanceManager.EnhanceConfirm", "frames 4" }, "Great Job!"),
+        })
+        {
+            Do(commands);
+            Assert.Equal(chat, Text("TutorialChat"));
+        }
     }
 
     [Fact]
