@@ -6,21 +6,6 @@ using Xunit;
 
 public class BuildFightTests : Play
 {
-    /// <summary>Enemies from the level's own prefab, set on the path as SpawnManager does.</summary>
-    static Enemy[] Spawn(GameObject prefab, Vector3 at, int count)
-    {
-        WayPoint.CalculatePath(WayPoint.spawnPoints[0]);
-        return Enumerable.Range(0, count).Select(_ =>
-        {
-            GameObject e = Object.Instantiate(prefab, at, Quaternion.identity);
-            e.GetComponent<Enemy>().SetOffset(new Vector3(0, at.y, 0));
-            e.GetComponent<Enemy>().SetPath(WayPoint.path);
-            return e.GetComponent<Enemy>();
-        }).ToArray();
-    }
-
-    static Bullet[] Bullets() => Engine.Live().Where(g => g.name == "Bullet(Clone)").Select(g => g.GetComponent<Bullet>()).ToArray();
-
     [Fact]
     public void ANodeTakesAPreviewThatConfirmChargesOnceThePathCheckPasses()
     {
@@ -47,7 +32,7 @@ public class BuildFightTests : Play
         Assert.Null(Maybe("TowerCannon(Clone)"));
         Assert.Equal(250f, PlayerStatue.currency);
 
-        Do("tap Node_8", "click ShopManager.CreateAbandonedTower", "tap Node_8", "frames 1", "click ShopManager.ConfirmAction", "frames 2");
+        Create("Node_8", "Abandoned");
         Assert.Equal(new Vector3(4, 0.5f, 2), Named("TowerAbandoned(Clone)").transform.position);
     }
 
@@ -133,7 +118,8 @@ public class BuildFightTests : Play
         Assert.True(Named("Laser").activeSelf);
 
         Build("Node_8");
-        Do("tap Node_11", "click ShopManager.CreateAuraTower", "tap Node_11", "frames 1", "click ShopManager.ConfirmAction", "frames 3");
+        Create("Node_11", "Aura");
+        Do("frames 1");
         Tower arrow = Named("TowerArrow(Clone)").GetComponent<Tower>();
         Assert.Equal(0.1f, arrow.GetBuffLevel(), 4);
         Assert.True(arrow.buffEffect.activeSelf);

@@ -14,9 +14,6 @@ public class MutateDestroyTests : Play
         if (second != null) Do("tap " + second, "frames 1");
     }
 
-    void Create(string node, string kind)
-        => Do("tap " + node, "click ShopManager.Create" + kind + "Tower", "tap " + node, "frames 1", "click ShopManager.ConfirmAction", "frames 2");
-
     [Fact]
     public void TwoTowersShowTheResultAndChanceAndConfirmTurnsOneIntoTheMutatedTowerAndTheOtherAbandoned()
     {

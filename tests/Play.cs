@@ -56,6 +56,25 @@ public abstract class Play : IDisposable
     protected void Build(string node, string purchase = "PurchaseArrowTower")
         => Do("tap " + node, "click ShopManager." + purchase, "frames 1", "click ShopManager.ConfirmAction", "frames 2");
 
+    /// <summary>Places a tower with one of the shop's Create buttons, then a tap on the node, then confirm.</summary>
+    protected void Create(string node, string kind)
+        => Do("tap " + node, "click ShopManager.Create" + kind + "Tower", "tap " + node, "frames 1", "click ShopManager.ConfirmAction", "frames 2");
+
+    /// <summary>Enemies from the level's own prefab, set on the path as SpawnManager does.</summary>
+    protected static Enemy[] Spawn(GameObject prefab, Vector3 at, int count)
+    {
+        WayPoint.CalculatePath(WayPoint.spawnPoints[0]);
+        return Enumerable.Range(0, count).Select(_ =>
+        {
+            GameObject e = UnityEngine.Object.Instantiate(prefab, at, Quaternion.identity);
+            e.GetComponent<Enemy>().SetOffset(new Vector3(0, at.y, 0));
+            e.GetComponent<Enemy>().SetPath(WayPoint.path);
+            return e.GetComponent<Enemy>();
+        }).ToArray();
+    }
+
+    protected static Bullet[] Bullets() => Engine.Live().Where(g => g.name == "Bullet(Clone)").Select(g => g.GetComponent<Bullet>()).ToArray();
+
     /// <summary>Lost City's first level with three arrow towers, played until the result shows.</summary>
     protected void WinLostCityOne()
     {

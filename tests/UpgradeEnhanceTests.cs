@@ -6,7 +6,6 @@ using Xunit;
 public class UpgradeEnhanceTests : Play
 {
     static Tower Arrow() => Named("TowerArrow(Clone)").GetComponent<Tower>();
-    static Bullet[] Bullets() => Engine.Live().Where(g => g.name == "Bullet(Clone)").Select(g => g.GetComponent<Bullet>()).ToArray();
 
     void Upgrade(int times)
     {
@@ -67,7 +66,7 @@ public class UpgradeEnhanceTests : Play
     public void TheAbandonedTowerOffersOnlyDestroy()
     {
         OpenLevel(1);
-        Do("tap Node_5", "click ShopManager.CreateAbandonedTower", "tap Node_5", "frames 1", "click ShopManager.ConfirmAction", "frames 2");
+        Create("Node_5", "Abandoned");
         Do("tap TowerAbandoned(Clone)", "frames 1");
         Assert.Equal(new[] { false, false, false, true },
             new[] { "UpgradeTower", "EnhanceTower", "MutateTower", "DestroyTower" }.Select(b => Named("ActionManager." + b).activeSelf));
@@ -119,10 +118,8 @@ public class UpgradeEnhanceTests : Play
         Upgrade(4);
         Socket("Earth", null);
         Assert.Equal(800f - 20f, PlayerStatue.currency);
-        Enemy far = Object.Instantiate(Find<EnemyManager>().soldier, Named("Node_8").transform.position + new Vector3(0, 0.5f, 0), Quaternion.identity).GetComponent<Enemy>();
-        WayPoint.CalculatePath(WayPoint.spawnPoints[0]);
-        far.SetOffset(new Vector3(0, 0.5f, 0));
-        far.SetPath(WayPoint.path);
+        Vector3 beyondRange = Named("Node_8").transform.position + new Vector3(0, 0.5f, 0);
+        Enemy far = Spawn(Find<EnemyManager>().soldier, beyondRange, 1)[0];
         Do("frames 3");
         Assert.Empty(Bullets());
         Object.Destroy(far.gameObject);
@@ -158,9 +155,7 @@ public class UpgradeEnhanceTests : Play
         Assert.True(magnetic[2] - magnetic[1] < plain[2] - plain[1], $"{magnetic[2] - magnetic[1]} vs {plain[2] - plain[1]}");
 
         Socket("Fire", null);
-        far = Object.Instantiate(Find<EnemyManager>().soldier, Named("Node_8").transform.position + new Vector3(0, 0.5f, 0), Quaternion.identity).GetComponent<Enemy>();
-        far.SetOffset(new Vector3(0, 0.5f, 0));
-        far.SetPath(WayPoint.path);
+        Spawn(Find<EnemyManager>().soldier, beyondRange, 1);
         Do("frames 3");
         Assert.NotEmpty(Bullets());
         // Swapping an element unparents the old element object and destroys it at the end of the
@@ -173,12 +168,9 @@ public class UpgradeEnhanceTests : Play
     {
         OpenLevel(1);
         GameObject bulletPrefab = Find<TowerManager>().towerArrow.GetComponent<Tower>().towerBullet;
-        WayPoint.CalculatePath(WayPoint.spawnPoints[0]);
         Enemy Hit(params int[] elements)
         {
-            Enemy enemy = Object.Instantiate(Find<EnemyManager>().fighter, new Vector3(-2, 0.5f, 2), Quaternion.identity).GetComponent<Enemy>();
-            enemy.SetOffset(new Vector3(0, 0.5f, 0));
-            enemy.SetPath(WayPoint.path);
+            Enemy enemy = Spawn(Find<EnemyManager>().fighter, new Vector3(-2, 0.5f, 2), 1)[0];
             enemy.stunningChance = 1f;
             Do("wait 1.1");
             Bullet bullet = Object.Instantiate(bulletPrefab, enemy.transform.position, Quaternion.identity).GetComponent<Bullet>();

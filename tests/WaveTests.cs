@@ -48,7 +48,8 @@ public class WaveTests : Play
     public void EnemiesWalkAroundTowersFlyNodeToNodeHitTheBaseAndDropGold()
     {
         OpenLevel(1);
-        Do("tap Node_5", "click ShopManager.CreateAbandonedTower", "tap Node_5", "frames 1", "click ShopManager.ConfirmAction", "frames 2", "click WaveManager.StartWave");
+        Create("Node_5", "Abandoned");
+        Do("click WaveManager.StartWave");
         Vector3 blocked = Named("Node_5").transform.position, firstNode = Named("Node_1").transform.position + new Vector3(0, 3, 0);
         List<GameObject> wave = SpawnedUntil(4);
         GameObject soldier = wave[0], airForce = wave[3];
@@ -82,7 +83,7 @@ public class WaveTests : Play
         OpenLevel(1);
         SpawnManager spawn = Find<SpawnManager>();
         (spawn.waveToSpawnMegaMinion, spawn.chanceToSpawnMegaMinion) = (1, 1f);
-        Do("tap Node_1", "click ShopManager.CreateAbandonedTower", "tap Node_1", "frames 1", "click ShopManager.ConfirmAction", "frames 2");
+        Create("Node_1", "Abandoned");
         Assert.NotNull(Engine.Live().FirstOrDefault(g => g.name == "TowerAbandoned(Clone)"));
 
         Do("click WaveManager.StartWave");

@@ -95,7 +95,7 @@ namespace UnityEngine
         /// <summary>A tap on a world object: OnMouseEnter, then OnMouseDown on its scripts.</summary>
         public static void Tap(GameObject target)
         {
-            Input.next.mouse = true;
+            Press();
             foreach (MonoBehaviour s in target.components.OfType<MonoBehaviour>().ToList()) Send(s, "OnMouseEnter");
             foreach (MonoBehaviour s in target.components.OfType<MonoBehaviour>().ToList()) Send(s, "OnMouseDown");
         }
