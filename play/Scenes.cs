@@ -32,7 +32,8 @@ public static class Scenes
     static GameObject Obj(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0)
     {
         var g = new GameObject(name);
-        if (parent != null) g.transform.SetParent(parent.transform);
+        if (parent != null)
+            g.transform.SetParent(parent.transform);
         g.transform.localPosition = new Vector3(x, y, z);
         return g;
     }
@@ -82,7 +83,8 @@ public static class Scenes
         GameObject detail = Obj("Tower_Show_Detail", pages);
         detail.tag = "Tower_Show_Detail";
         Add<RawImage>(detail);
-        foreach (string m in new[] { "ShiftLeftInstruction", "ShiftRightInstruction", "ReturnInstruction" }) Control(pages, "Instruction." + m, instruction);
+        foreach (string m in new[] { "ShiftLeftInstruction", "ShiftRightInstruction", "ReturnInstruction" })
+            Control(pages, "Instruction." + m, instruction);
         instruction.arrowTower = Tex("ArrowTowerPage");
         instruction.cannonTower = Tex("CannonTowerPage");
         instruction.laserTower = Tex("LaserTowerPage");
@@ -152,7 +154,8 @@ public static class Scenes
 
         selection.levelSelectionUI = Obj("LevelList", root);
         selection.levelSelection = Obj("Levels", selection.levelSelectionUI);
-        foreach (string n in new[] { "One", "Two", "Three", "Four", "Five" }) Control(selection.levelSelection, "LevelSelection.chooseLevel" + n, selection);
+        foreach (string n in new[] { "One", "Two", "Three", "Four", "Five" })
+            Control(selection.levelSelection, "LevelSelection.chooseLevel" + n, selection);
         Control(selection.levelSelectionUI, "LevelSelection.PromptOutLevelSelection", selection);
 
         selection.loadingScreen = Obj("LoadingScreen", root);
@@ -233,14 +236,16 @@ public static class Scenes
 
         GameObject pause = Obj("PauseMenu", null, 800, 500);
         pause.tag = "Pause_Menu";
-        foreach (string m in new[] { "PauseResumeScreen", "ForwardToSettingMenu", "PromptOutInstruction", "QuitScene" }) Control(pause, "PlayerStatue." + m, player);
+        foreach (string m in new[] { "PauseResumeScreen", "ForwardToSettingMenu", "QuitScene" })
+            Control(pause, "PlayerStatue." + m, player);
         GameObject setting = VolumeSliders(Obj("SettingMenu", null, 800, 500), sound);
         Control(setting, "SoundManager.ReturnMenu", sound);
         sound.settingMenu = player.settingMenu = setting;
         sound.pauseMenu = pause;
         GameObject list = Obj("InstructionList", null, 800, 500);
         list.tag = "Instruction_Menu";
-        foreach (string m in new[] { "PromptOutTowerInstruction", "PromptOutElementInstruction", "PromptOutInstruction" }) Control(list, "PlayerStatue." + m, player);
+        foreach (string m in new[] { "PromptOutTowerInstruction", "PromptOutElementInstruction", "PromptOutInstruction" })
+            Control(list, "PlayerStatue." + m, player);
         InstructionPages(null, list).tag = "Tower_Instruction";
 
         // Waves
@@ -248,7 +253,6 @@ public static class Scenes
         Add<AudioSource>(spawner);
         SpawnManager spawn = Add<SpawnManager>(spawner);
         spawn.waveNumber = Add<Text>(Obj("WaveNumber", spawner, 0, 40));
-        spawn.waveNumber.text = "Wave  1 / 3";
         spawn.countDownTimerImg = Add<RawImage>(Obj("CountDownImage", spawner));
         spawn.countDownTimerImg.texture = Tex("CountDownBackground");
         spawn.countDownTimer = Add<Text>(Obj("CountDownTimer", spawner));
@@ -257,7 +261,9 @@ public static class Scenes
         spawn.countDownStartWave = 20;
         spawn.spawnWaveNumber = 4;
         spawn.spawnNumberIncreaseEveryWave = 2;
-        spawn.totalWaves = 3;
+        // The tutorial's script runs through four wave starts.
+        spawn.totalWaves = withTutorial ? 5 : 3;
+        spawn.waveNumber.text = "Wave  1 / " + spawn.totalWaves;
         spawn.timesBetweenWaves = 10;
         spawn.soldierSpawnNumber = 2;
         spawn.fighterSpawnNumber = 1;
@@ -275,7 +281,8 @@ public static class Scenes
         Add<Text>(Obj("ResultTitle", result));
         GameObject stars = Obj("Stars", result);
         stars.tag = "Score_Star_Group";
-        for (int i = 0; i < 3; i++) Add<RawImage>(Obj("Star", stars)).texture = Tex("StarEmpty");
+        for (int i = 0; i < 3; i++)
+            Add<RawImage>(Obj("Star", stars)).texture = Tex("StarEmpty");
         Add<Text>(Obj("ResultDetails", result));
         Control(result, "ScoreBoard.ReturnMenu", score);
         score.star = Tex("Star");
@@ -285,7 +292,8 @@ public static class Scenes
         score.remainingGold = 200;
         score.timeSpent = 300;
 
-        if (withTutorial) TutorialPanels();
+        if (withTutorial)
+            TutorialPanels();
 
         // Prefabs
         GameObject levelUp = Engine.MakePrefab(Obj("LevelUpEffect"));
@@ -313,7 +321,11 @@ public static class Scenes
             tower.buffEffect = Obj("BuffEffect", g);
             tower.buffEffect.SetActive(false);
             tower.levelUpEffect = levelUp;
-            (tower.level1, tower.level2, tower.level3, tower.level4, tower.level5) = (levels[0], levels[1], levels[2], levels[3], levels[4]);
+            tower.level1 = levels[0];
+            tower.level2 = levels[1];
+            tower.level3 = levels[2];
+            tower.level4 = levels[3];
+            tower.level5 = levels[4];
             tower.elementOffset = new Vector3(0, 1, 1);
             tower.visibleEnemyMask = (1 << 12) | (1 << 13);
             tower.fireRange = 4;
@@ -323,11 +335,22 @@ public static class Scenes
         }
         void Shooter(Tower t, Tower.TargetNumber target, float damage, float rate, float range)
         {
-            (t.partNeedToRotate, t.isUsingBullet, t.towerBullet, t.target, t.damage, t.fireRate, t.fireRange) = (true, true, bullet, target, damage, rate, range);
+            t.partNeedToRotate = true;
+            t.isUsingBullet = true;
+            t.towerBullet = bullet;
+            t.target = target;
+            t.damage = damage;
+            t.fireRate = rate;
+            t.fireRange = range;
         }
         void Laser(Tower t, float damage, float range)
         {
-            (t.partNeedToRotate, t.isUsingInferno, t.laserImpactEffect, t.damage, t.fireRate, t.fireRange) = (true, true, laserImpact, damage, 0.2f, range);
+            t.partNeedToRotate = true;
+            t.isUsingInferno = true;
+            t.laserImpactEffect = laserImpact;
+            t.damage = damage;
+            t.fireRate = 0.2f;
+            t.fireRange = range;
         }
 
         TowerManager towers = Add<TowerManager>(Obj("TowerManager"));
@@ -336,12 +359,19 @@ public static class Scenes
         towers.towerLaser = TowerPrefab("TowerLaser", t => Laser(t, 0.3f, 4));
         towers.towerMachineGun = TowerPrefab("TowerMachineGun", t => Shooter(t, Tower.TargetNumber.SingleTarget, 2, 0.25f, 4.5f));
         towers.towerInferno = TowerPrefab("TowerInferno", t => Laser(t, 0.5f, 4.5f));
-        towers.towerAura = TowerPrefab("TowerAura", t => (t.isAura, t.visibleEnemyMask, t.auraPercentage) = (true, 1 << 11, 0.1f));
+        towers.towerAura = TowerPrefab("TowerAura", t =>
+        {
+            t.isAura = true;
+            t.visibleEnemyMask = 1 << 11;
+            t.auraPercentage = 0.1f;
+        });
         towers.towerAbandoned = TowerPrefab("TowerAbandoned", t => { });
         Vector3 onNode = new Vector3(0, 0.5f, 0);
         towers.towerArrowOffset = towers.towerCannonOffset = towers.towerLaserOffset = onNode;
         towers.towerMachineGunOffset = towers.towerInfernoOffset = towers.towerAuraOffset = towers.towerAbandonedOffset = onNode;
-        (towers.towerArrowPrice, towers.towerCannonPrice, towers.towerLaserPrice) = (50, 80, 100);
+        towers.towerArrowPrice = 50;
+        towers.towerCannonPrice = 80;
+        towers.towerLaserPrice = 100;
 
         ElementManager elements = Add<ElementManager>(Obj("ElementManager"));
         GameObject ElementPrefab(string name)
@@ -355,7 +385,10 @@ public static class Scenes
         elements.elementWater = ElementPrefab("ElementWater");
         elements.elementLightning = ElementPrefab("ElementLightning");
         elements.elementEarth = ElementPrefab("ElementEarth");
-        (elements.elementFirePrice, elements.elementWaterPrice, elements.elementLightningPrice, elements.elementEarthPrice) = (20, 20, 20, 20);
+        elements.elementFirePrice = 20;
+        elements.elementWaterPrice = 20;
+        elements.elementLightningPrice = 20;
+        elements.elementEarthPrice = 20;
         elements.effectFire = Engine.MakePrefab(Obj("EffectFire"));
         elements.effectToxic = Engine.MakePrefab(Obj("EffectToxic"));
         elements.effectRemainingTime = 3f;
@@ -364,18 +397,24 @@ public static class Scenes
         GameObject EnemyPrefab(string name, int layer, float hp, float speed, float armor, float gold)
         {
             GameObject g = Obj(name);
-            (g.layer, g.tag) = (layer, "_Minion");
+            g.layer = layer;
+            g.tag = "_Minion";
             Enemy enemy = Add<Enemy>(g);
             Add<AudioSource>(g);
             Add<Collider>(g).radius = 0.3f;
-            if (layer == 12) Add<NavMeshAgent>(g);
+            if (layer == 12)
+                Add<NavMeshAgent>(g);
             GameObject canvas = Obj("Canvas", g, 0, 1, 0);
             enemy.hpBarUI = Add<RawImage>(Obj("HP_Bar", canvas));
             enemy.hpBarUI.rectTransform.sizeDelta = new Vector2(1, 0.15f);
             GameObject stun = Obj("Stun", canvas);
             stun.tag = "Stun_Statue";
             stun.SetActive(false);
-            (enemy.startHP, enemy.startMS, enemy.armor, enemy.dropGold, enemy.towerLayer) = (hp, speed, armor, gold, 1 << 11);
+            enemy.startHP = hp;
+            enemy.startMS = speed;
+            enemy.armor = armor;
+            enemy.dropGold = gold;
+            enemy.towerLayer = 1 << 11;
             return Engine.MakePrefab(g);
         }
         enemies.soldier = EnemyPrefab("Soldier", 12, 3, 3, 0.5f, 5);
@@ -387,22 +426,30 @@ public static class Scenes
         // Tower action panel: upgrade, enhance, mutate (index 2), destroy (last)
         GameObject actions = Panel("ActionManager", out Vector3 offset, out Vector2 resolution);
         ActionManager action = Add<ActionManager>(actions);
-        (action.offset, action.resolutionOffset, action.actionNotification, action.currencyNotification) = (offset, resolution, actionNote, currencyNote);
+        action.offset = offset;
+        action.resolutionOffset = resolution;
+        action.actionNotification = actionNote;
+        action.currencyNotification = currencyNote;
         action.upgradePrice = Label(Control(actions, "ActionManager.UpgradeTower", action), "UpgradePrice", "");
-        foreach (string m in new[] { "EnhanceTower", "MutateTower", "DestroyTower" }) Control(actions, "ActionManager." + m, action);
+        foreach (string m in new[] { "EnhanceTower", "MutateTower", "DestroyTower" })
+            Control(actions, "ActionManager." + m, action);
 
         // Shop: towers on layer 21, elements on layer 22
         GameObject shopPanel = Panel("ShopManager", out offset, out resolution);
         Add<AudioSource>(shopPanel);
         ShopManager shop = Add<ShopManager>(shopPanel);
-        (shop.offset, shop.resolutionOffset, shop.notification) = (offset, resolution, actionNote);
+        shop.offset = offset;
+        shop.resolutionOffset = resolution;
+        shop.notification = actionNote;
         Text TowerButton(string method, TowerManager.Tower kind)
         {
             GameObject g = Control(shopPanel, "ShopManager." + method, shop);
             g.layer = 21;
             Add<Image>(g);
             Button highlight = Add<Button>(g);
-            (highlight.tower, highlight.defaultImage, highlight.highlightedImage) = (kind, Spr(kind + "Button"), Spr(kind + "ButtonHighlighted"));
+            highlight.tower = kind;
+            highlight.defaultImage = Spr(kind + "Button");
+            highlight.highlightedImage = Spr(kind + "ButtonHighlighted");
             return Add<Text>(Obj("Price", g));
         }
         towers.towerArrowPriceText = TowerButton("PurchaseArrowTower", TowerManager.Tower.TowerArrow);
@@ -426,9 +473,16 @@ public static class Scenes
         GameObject enhancePanel = Panel("EnhanceManager", out offset, out resolution);
         Add<AudioSource>(enhancePanel);
         EnhanceManager enhance = Add<EnhanceManager>(enhancePanel);
-        (enhance.offset, enhance.resolutionOffset, enhance.actionNotification, enhance.currencyNotification) = (offset, resolution, actionNote, currencyNote);
-        (enhance.elementLock, enhance.elementEmpty, enhance.elementFire) = (Spr("SocketLocked"), Spr("SocketEmpty"), Spr("SocketFire"));
-        (enhance.elementWater, enhance.elementLightning, enhance.elementEarth) = (Spr("SocketWater"), Spr("SocketLightning"), Spr("SocketEarth"));
+        enhance.offset = offset;
+        enhance.resolutionOffset = resolution;
+        enhance.actionNotification = actionNote;
+        enhance.currencyNotification = currencyNote;
+        enhance.elementLock = Spr("SocketLocked");
+        enhance.elementEmpty = Spr("SocketEmpty");
+        enhance.elementFire = Spr("SocketFire");
+        enhance.elementWater = Spr("SocketWater");
+        enhance.elementLightning = Spr("SocketLightning");
+        enhance.elementEarth = Spr("SocketEarth");
         Control(enhancePanel, "EnhanceManager.EnhanceCancel", enhance);
         Add<Image>(Control(enhancePanel, "EnhanceManager.SocketOneNewElement", enhance));
         Add<Image>(Control(enhancePanel, "EnhanceManager.SocketTwoNewElement", enhance));
@@ -437,7 +491,10 @@ public static class Scenes
         GameObject mutatePanel = Panel("MutateManager", out offset, out resolution);
         Add<AudioSource>(mutatePanel);
         MutateManager mutate = Add<MutateManager>(mutatePanel);
-        (mutate.offset, mutate.resolutionOffset, mutate.actionNotification, mutate.currencyNotification) = (offset, resolution, actionNote, currencyNote);
+        mutate.offset = offset;
+        mutate.resolutionOffset = resolution;
+        mutate.actionNotification = actionNote;
+        mutate.currencyNotification = currencyNote;
         foreach (string slot in new[] { "First_Mutate_Tower", "Second_Mutate_Tower", "Result_Mutate_Tower" })
         {
             GameObject image = Obj(slot, mutatePanel);
@@ -448,13 +505,19 @@ public static class Scenes
         mutate.mutateCostText = Add<Text>(Obj("MutateCost", mutatePanel));
         Control(mutatePanel, "MutateManager.MutateConfirm", mutate);
         Control(mutatePanel, "MutateManager.MutateCancel", mutate);
-        (mutate.towerArrow, mutate.towerCannon, mutate.towerLaser) = (Tex("TowerArrowIcon"), Tex("TowerCannonIcon"), Tex("TowerLaserIcon"));
-        (mutate.towerMachineGun, mutate.towerInferno, mutate.towerAura) = (Tex("TowerMachineGunIcon"), Tex("TowerInfernoIcon"), Tex("TowerAuraIcon"));
-        (mutate.mutateCost, mutate.probability) = (30, 0.1f);
+        mutate.towerArrow = Tex("TowerArrowIcon");
+        mutate.towerCannon = Tex("TowerCannonIcon");
+        mutate.towerLaser = Tex("TowerLaserIcon");
+        mutate.towerMachineGun = Tex("TowerMachineGunIcon");
+        mutate.towerInferno = Tex("TowerInfernoIcon");
+        mutate.towerAura = Tex("TowerAuraIcon");
+        mutate.mutateCost = 30;
+        mutate.probability = 0.2f;
 
         GameObject confirmPanel = Panel("Confirmation", out offset, out resolution);
         Confirmation confirmation = Add<Confirmation>(confirmPanel);
-        (confirmation.offset, confirmation.resolutionOffset) = (offset, resolution);
+        confirmation.offset = offset;
+        confirmation.resolutionOffset = resolution;
         confirmation.message = Add<Text>(Obj("Message", confirmPanel));
         Control(confirmPanel, "Confirmation.ConfirmAction", confirmation);
         Control(confirmPanel, "Confirmation.CancelAction", confirmation);
@@ -477,7 +540,8 @@ public static class Scenes
         }
         NodeAt("Start_Point", "AI_Start_Point", -1, Rows / 2);
         for (int c = 0, n = 1; c < Columns; c++)
-            for (int r = 0; r < Rows; r++) NodeAt("Node_" + n++, "Untagged", c, c % 2 == 0 ? r : Rows - 1 - r);
+            for (int r = 0; r < Rows; r++)
+                NodeAt("Node_" + n++, "Untagged", c, c % 2 == 0 ? r : Rows - 1 - r);
         NodeAt("Destination_Point", "AI_Destination_Point", Columns, Rows / 2);
         NavMesh.SetWalkablePoints(walkable, NodeSpacing);
     }

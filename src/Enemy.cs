@@ -129,7 +129,8 @@ public class Enemy : MonoBehaviour
         if (isMega)
         {
             currHP = startHP * 2;
-            currMS = startMS / 2;
+            startMS /= 2;
+            currMS = startMS;
             // Halving the bar width keeps its on-screen size after the transform scale was
             // doubled.
             startHpBarWidth = hpBarUI.rectTransform.sizeDelta.x / 2;
@@ -282,11 +283,11 @@ public class Enemy : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Gold is paid on every destruction, including reaching the base, so DetermineNewPath
-        // zeroes dropGold to stop that payout.
+        // Gold is paid on destruction; AttackPlayer (reaching the base) and DetermineNewPath (the
+        // path check) zero dropGold, so neither pays nor shows a notice.
         PlayerStatue.currency += GetGold();
 
-        if (!useForTest && currencyNotification != null)
+        if (!useForTest && GetGold() > 0f && currencyNotification != null)
         {
             currencyNotification.GetComponent<Notification>().SetText("+ " + GetGold().ToString());
             currencyNotification.GetComponent<Notification>().SetColor(1f, 1f, 0f);
@@ -306,6 +307,8 @@ public class Enemy : MonoBehaviour
 
     private void AttackPlayer()
     {
+        dropGold = 0f;
+
         // Lives are clamped at 0 rather than going negative when damage meets or exceeds what
         // remains.
         if (PlayerStatue.lives > damage)

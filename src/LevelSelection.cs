@@ -381,19 +381,23 @@ public class LevelSelection : MonoBehaviour
     }
 
     /// <summary>
-    /// The last level on each map has no following level, so nothing is recorded.
+    /// The last level on each map has no following level, so it records itself and a win unlocks
+    /// nothing else.
     /// </summary>
     public void chooseLevelFive()
     {
         switch (currDisplayMap)
         {
             case LevelSelection.Map.Kingdom:
+                dataManager.SetNextLevelToUnlock(0, 4);
                 StartCoroutine(LoadNewScene("Kingdom_Level5"));
                 break;
             case LevelSelection.Map.LostCity:
+                dataManager.SetNextLevelToUnlock(1, 4);
                 StartCoroutine(LoadNewScene("LostCity_Level5"));
                 break;
             case LevelSelection.Map.Underground:
+                dataManager.SetNextLevelToUnlock(2, 4);
                 StartCoroutine(LoadNewScene("UnderGround_Level5"));
                 break;
             default:

@@ -51,10 +51,11 @@ public class Menu : MonoBehaviour
         }
 
         // A carried-over music object already plays, so this scene's own source is stopped to
-        // avoid a second track.
+        // avoid a second track, and the volume setting then follows the carried one.
         if (scene != null) 
         {
             backGroundMusic.GetComponent<AudioSource>().Stop();
+            backGroundMusic = scene;
         }
     }
 

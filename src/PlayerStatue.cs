@@ -107,8 +107,8 @@ public class PlayerStatue : MonoBehaviour {
         if (!scoreManager.GetScoreBoardStatue()) {
             isPausing = !isPausing;
             if (pauseMenu != null) {
-                // The menu follows the new pause state, and any instruction panels are closed
-                // either way.
+                // The menu follows the new pause state, and the setting and instruction panels are
+                // closed either way.
                 switch(isPausing) {
                     case false:
                         pauseMenu.SetActive(false);
@@ -116,6 +116,9 @@ public class PlayerStatue : MonoBehaviour {
                     case true:
                         pauseMenu.SetActive(true);
                         break;
+                }
+                if (settingMenu != null) {
+                    settingMenu.SetActive(false);
                 }
                 if (instruction != null) {
                     instruction.SetActive(false);

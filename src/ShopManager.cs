@@ -100,13 +100,14 @@ public class ShopManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets the default tower with no price and no gold check, and leaves isPurchasing unchanged.
+    /// Sets the default tower at no price and with no gold check, and leaves isPurchasing unchanged.
     /// </summary>
     public void CreateAbandonedTower() 
     {   // Default State
         towerManager.SetTowerToBuild(towerManager.towerAbandoned);
         towerManager.SetTowerToBuildIndex(TowerManager.Tower.None);
         towerManager.SetTowerOffset(towerManager.towerAbandonedOffset);
+        towerManager.SetTowerPrice(0);
 
         towerManager.SetTowerIsBuilding(true);
     }
@@ -230,6 +231,7 @@ public class ShopManager : MonoBehaviour
         towerManager.SetTowerToBuild(towerManager.towerMachineGun);
         towerManager.SetTowerToBuildIndex(TowerManager.Tower.TowerMachineGun);
         towerManager.SetTowerOffset(towerManager.towerMachineGunOffset);
+        towerManager.SetTowerPrice(0);
 
         towerManager.SetTowerIsBuilding(true);
     }
@@ -239,6 +241,7 @@ public class ShopManager : MonoBehaviour
         towerManager.SetTowerToBuild(towerManager.towerInferno);
         towerManager.SetTowerToBuildIndex(TowerManager.Tower.TowerInferno);
         towerManager.SetTowerOffset(towerManager.towerInfernoOffset);
+        towerManager.SetTowerPrice(0);
 
         towerManager.SetTowerIsBuilding(true);
     }
@@ -248,6 +251,7 @@ public class ShopManager : MonoBehaviour
         towerManager.SetTowerToBuild(towerManager.towerAura);
         towerManager.SetTowerToBuildIndex(TowerManager.Tower.TowerAura);
         towerManager.SetTowerOffset(towerManager.towerAuraOffset);
+        towerManager.SetTowerPrice(0);
 
         towerManager.SetTowerIsBuilding(true);
     }

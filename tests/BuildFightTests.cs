@@ -34,6 +34,7 @@ public class BuildFightTests : Play
 
         Create("Node_8", "Abandoned");
         Assert.Equal(new Vector3(4, 0.5f, 2), Named("TowerAbandoned(Clone)").transform.position);
+        Assert.Equal(250f, PlayerStatue.currency);
     }
 
     [Fact]
@@ -59,13 +60,16 @@ public class BuildFightTests : Play
         OpenLevel(1);
         Build("Node_5");
         Enemy soldier = Spawn(Find<EnemyManager>().soldier, new Vector3(0, 0.5f, 2), 1)[0];
-        for (int i = 0; i < 200 && Bullets().Length == 0; i++) Do("frames 1");
+        for (int i = 0; i < 200 && Bullets().Length == 0; i++)
+            Do("frames 1");
         Bullet bullet = Bullets().Single();
         Assert.Equal(2f, bullet.GetDamage());
-        for (int i = 0; i < 100 && bullet != null; i++) Do("frames 1");
+        for (int i = 0; i < 100 && bullet != null; i++)
+            Do("frames 1");
         Assert.Equal(3f - (2f - 0.5f), soldier.GetHP());
         float gold = PlayerStatue.currency;
-        for (int i = 0; i < 200 && soldier != null; i++) Do("frames 1");
+        for (int i = 0; i < 200 && soldier != null; i++)
+            Do("frames 1");
         Assert.True(soldier == null);
         Assert.Equal(gold + 5, PlayerStatue.currency);
     }
@@ -76,14 +80,18 @@ public class BuildFightTests : Play
         OpenLevel(1);
         Build("Node_5", "PurchaseCannonTower");
         Enemy[] fighters = Spawn(Find<EnemyManager>().fighter, new Vector3(2, 0.5f, 0), 3);
-        for (int i = 0; i < 200 && Bullets().Length == 0; i++) Do("frames 1");
+        for (int i = 0; i < 200 && Bullets().Length == 0; i++)
+            Do("frames 1");
         Assert.Equal(3, Bullets().Length);
 
         Named("TowerCannon(Clone)").GetComponent<Tower>().damage = 0.5f;
-        for (int i = 0; i < 200 && Bullets().Length > 0; i++) Do("frames 1");
+        for (int i = 0; i < 200 && Bullets().Length > 0; i++)
+            Do("frames 1");
         float[] hp = fighters.Select(f => f.GetHP()).ToArray();
-        for (int i = 0; i < 200 && Bullets().Length == 0; i++) Do("frames 1");
-        for (int i = 0; i < 200 && Bullets().Length > 0; i++) Do("frames 1");
+        for (int i = 0; i < 200 && Bullets().Length == 0; i++)
+            Do("frames 1");
+        for (int i = 0; i < 200 && Bullets().Length > 0; i++)
+            Do("frames 1");
         Assert.Equal(hp, fighters.Select(f => f.GetHP()));
 
         Build("Node_8");
@@ -112,7 +120,11 @@ public class BuildFightTests : Play
         for (int i = 0; i < 100 && drops.Count < 3; i++)
         {
             Do("frames 1");
-            if (fighter.GetHP() < last) { drops.Add(last - fighter.GetHP()); last = fighter.GetHP(); }
+            if (fighter.GetHP() < last)
+            {
+                drops.Add(last - fighter.GetHP());
+                last = fighter.GetHP();
+            }
         }
         Assert.True(drops[1] > drops[0] && drops[2] > drops[1], string.Join(", ", drops));
         Assert.True(Named("Laser").activeSelf);
@@ -124,7 +136,8 @@ public class BuildFightTests : Play
         Assert.Equal(0.1f, arrow.GetBuffLevel(), 4);
         Assert.True(arrow.buffEffect.activeSelf);
         Spawn(Find<EnemyManager>().soldier, new Vector3(4, 0.5f, 0), 1);
-        for (int i = 0; i < 200 && !Bullets().Any(); i++) Do("frames 1");
+        for (int i = 0; i < 200 && !Bullets().Any(); i++)
+            Do("frames 1");
         Assert.Equal(2.2f, Bullets().First().GetDamage(), 4);
     }
 }

@@ -34,7 +34,7 @@ public class LevelSelectionTests : Play
     }
 
     [Fact]
-    public void ALevelButtonRecordsTheNextLevelShowsTheLoadingScreenAndOpensTheLevel()
+    public void ALevelButtonRecordsTheNextLevelShowsTheLoadingScreenAndOpensTheLevelAndLevelFiveRecordsItself()
     {
         Do("click Menu.StartNextScene", "frames 2", "click LevelSelection.MapShiftRight", "click LevelSelection.PromptOutLevelSelection", "click LevelSelection.chooseLevelOne");
         Assert.Equal((1, 1), (PlayerPrefs.GetInt("NextMapToUnlock"), PlayerPrefs.GetInt("NextLevelToUnlock")));
@@ -47,6 +47,17 @@ public class LevelSelectionTests : Play
 
         Do("frames 3");
         Assert.Equal("LostCity_Level1", Engine.SceneName);
+
+        // Level five records itself, so winning it unlocks nothing that an earlier choice recorded.
+        Do("quit");
+        PlayerPrefs.SetInt("player_progress_25", 1);
+        Host.Start();
+        Do("click Menu.StartNextScene", "frames 2", "click LevelSelection.MapShiftRight", "click LevelSelection.PromptOutLevelSelection", "frames 1");
+        Do("click LevelSelection.chooseLevelFive", "frames 12");
+        Assert.Equal((1, 4), (PlayerPrefs.GetInt("NextMapToUnlock"), PlayerPrefs.GetInt("NextLevelToUnlock")));
+        PlayerStatue.stageCondition = true;
+        Do("frames 1", "click ScoreBoard.ReturnMenu", "frames 1", "click LevelSelection.MapShiftRight", "click LevelSelection.PromptOutLevelSelection", "frames 1");
+        Assert.Equal("One,Five", Levels());
     }
 
     [Fact]
@@ -68,7 +79,8 @@ public class LevelSelectionTests : Play
     public void ResetPlayerProgressLeavesOnlyTheFirstLevelOfEachMap()
     {
         for (int map = 1; map <= 3; map++)
-            for (int level = 1; level <= 5; level++) PlayerPrefs.SetInt("player_progress_" + map + level, 1);
+            for (int level = 1; level <= 5; level++)
+                PlayerPrefs.SetInt("player_progress_" + map + level, 1);
         Restart();
         Do("click Menu.StartNextScene", "frames 2");
 

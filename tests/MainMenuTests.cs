@@ -85,5 +85,7 @@ public class MainMenuTests : Play
         string menu = Do("click LevelSelection.GoBackMainMenu", "frames 2", "show");
         Assert.Contains("Scene: Main_Menu", menu);
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(menu, "playing="));
+        Do("click Menu.PromptOutSettingMenu", "click SoundManager.SetMusicVolume 0.2", "frames 1");
+        Assert.Contains("playing=MenuMusic volume=0.2", Do("show BackgroundMusic"));
     }
 }

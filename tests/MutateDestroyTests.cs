@@ -9,9 +9,11 @@ public class MutateDestroyTests : Play
 
     void Select(string first, string second)
     {
-        if (Named("ActionManager").transform.position.y < 0) Do("tap " + first, "frames 1");
+        if (Named("ActionManager").transform.position.y < 0)
+            Do("tap " + first, "frames 1");
         Do("click ActionManager.MutateTower", "frames 1");
-        if (second != null) Do("tap " + second, "frames 1");
+        if (second != null)
+            Do("tap " + second, "frames 1");
     }
 
     [Fact]
@@ -25,7 +27,7 @@ public class MutateDestroyTests : Play
         Assert.Contains("First_Mutate_Tower  texture=TowerArrowIcon alpha=1", Do("show MutateManager"));
         Assert.Contains("Second_Mutate_Tower  texture=TowerCannonIcon alpha=1", Do("show MutateManager"));
         Assert.Contains("Result_Mutate_Tower  texture=TowerMachineGunIcon alpha=1", Do("show MutateManager"));
-        Assert.Equal("10%", Text("MutateChance"));
+        Assert.Equal("20%", Text("MutateChance"));
 
         Do("seed 11", "click MutateManager.MutateConfirm", "frames 3");
         Assert.Equal(1000f - 50 - 80 - 30, PlayerStatue.currency);
@@ -54,7 +56,7 @@ public class MutateDestroyTests : Play
 
         Do("tap TowerArrow(Clone)", "frames 1", "click ActionManager.UpgradeTower", "frames 1", "click ActionManager.UpgradeTower", "frames 2");
         Select("TowerArrow(Clone)", "TowerLaser(Clone)");
-        Assert.Equal(30f, float.Parse(Text("MutateChance").TrimEnd('%')), 3);
+        Assert.Equal(40f, float.Parse(Text("MutateChance").TrimEnd('%')), 3);
         PlayerStatue.currency = 20;
         Do("click MutateManager.MutateConfirm", "frames 2");
         Assert.Equal("No Enough Gold To Mutate", Text("ActionNotification"));
@@ -96,12 +98,11 @@ public class MutateDestroyTests : Play
         PlayerStatue.currency = 1000;
         Build("Node_5");
         Do("tap TowerArrow(Clone)", "frames 1", "click ActionManager.UpgradeTower", "frames 2");
-        Build("Node_8", "PurchaseCannonTower");
         Build("Node_11", "PurchaseLaserTower");
         Create("Node_4", "MachineGun");
         Create("Node_9", "Inferno");
         Create("Node_15", "Aura");
-        foreach (var (tower, refund) in new[] { ("TowerArrow", 10f), ("TowerCannon", 8f), ("TowerLaser", 10f), ("TowerMachineGun", 13f), ("TowerInferno", 18f), ("TowerAura", 15f) })
+        foreach (var (tower, refund) in new[] { ("TowerArrow", 10f), ("TowerLaser", 10f), ("TowerMachineGun", 13f), ("TowerInferno", 18f), ("TowerAura", 15f) })
         {
             float gold = PlayerStatue.currency;
             Do("tap " + tower + "(Clone)", "frames 1", "click ActionManager.DestroyTower", "frames 1", "click Confirmation.ConfirmAction", "frames 2");

@@ -28,8 +28,8 @@ public class PauseResultTutorialCameraTests : Play
         Assert.True(Named("SettingMenu").activeSelf && !Named("PauseMenu").activeSelf);
         Do("click SoundManager.ReturnMenu");
         Assert.True(!Named("SettingMenu").activeSelf && Named("PauseMenu").activeSelf);
-        Do("key Escape", "frames 1");
-        Assert.False(PlayerStatue.isPausing);
+        Do("click PlayerStatue.ForwardToSettingMenu", "key Escape", "frames 1");
+        Assert.False(PlayerStatue.isPausing || Named("SettingMenu").activeSelf || Named("PauseMenu").activeSelf);
 
         Do("click PlayerStatue.PromptOutInstruction", "click PlayerStatue.PromptOutTowerInstruction", "frames 1", "click Instruction.ShiftLeftInstruction", "frames 1");
         Assert.True(PlayerStatue.isPausing);
@@ -47,10 +47,11 @@ public class PauseResultTutorialCameraTests : Play
         OpenLevel(1);
         PlayerStatue.lives = 1;
         Do("click WaveManager.StartWave");
-        for (int i = 0; i < 1000 && !Named("ScoreBoard").activeSelf; i++) Do("frames 1");
+        for (int i = 0; i < 1000 && !Named("ScoreBoard").activeSelf; i++)
+            Do("frames 1");
         Do("frames 1");
         Assert.Equal("You Lose!", Text("ResultTitle"));
-        Assert.StartsWith("HP Remaining            : 0\nGolds Remaining       : ", Text("ResultDetails"));
+        Assert.StartsWith("HP Remaining            : 0\nGolds Remaining       : 300\n", Text("ResultDetails"));
         Assert.Contains("playing=LoseSound", Do("show ScoreBoard"));
         Assert.All(Named("Stars").GetComponentsInChildrenOf<RawImage>(), s => Assert.Equal("StarEmpty", s.texture.name));
         Do("wait 4");
@@ -62,12 +63,7 @@ public class PauseResultTutorialCameraTests : Play
     [Fact]
     public void AWinScoresAStarForEachGoalMetAndPauseCannotBeToggledAfterTheResult()
     {
-        Do("seed 3");
-        OpenLevel(1);
-        foreach (string node in new[] { "Node_5", "Node_8", "Node_11" }) Build(node);
-        PlayerStatue.lives = 10;
-        Do("click WaveManager.StartWave");
-        for (int i = 0; i < 120 && !Named("ScoreBoard").activeSelf; i++) Do("wait 1");
+        WinLostCityOne(10);
         Do("frames 1");
         Assert.Equal("You Win!", Text("ResultTitle"));
         Assert.Equal(new[] { "Star", "Star", "StarEmpty" }, Named("Stars").GetComponentsInChildrenOf<RawImage>().Select(s => s.texture.name));
@@ -97,7 +93,8 @@ public class PauseResultTutorialCameraTests : Play
         OpenLevel(0);
         Do("click Tutorial.ProceedTutorial", "frames 1");
         Assert.Equal("Hey~ I will\nteach you\nhow to play.", Text("TutorialChat"));
-        for (int i = 0; i < 3; i++) Do("click Tutorial.ProceedNextStepTutorial", "frames 2");
+        for (int i = 0; i < 3; i++)
+            Do("click Tutorial.ProceedNextStepTutorial", "frames 2");
         Assert.Equal("Let's try to build\na tower now!", Text("TutorialChat"));
         Assert.False(PlayerStatue.isPausing);
         Do("click Tutorial.ProceedNextStepTutorial", "wait 2");
@@ -108,7 +105,8 @@ public class PauseResultTutorialCameraTests : Play
         Do("frames 3");
         Assert.Equal("Great Jobs!\nYou success to build tower.", Text("TutorialChat"));
         Assert.True(PlayerStatue.isPausing);
-        for (int i = 0; i < 9; i++) Do("click Tutorial.ProceedNextStepTutorial", "frames 2");
+        for (int i = 0; i < 9; i++)
+            Do("click Tutorial.ProceedNextStepTutorial", "frames 2");
         Assert.Equal("Click on it", Text("TutorialChat"));
         Do("wait 1");
         Assert.InRange(Countdown(), 19.9f, 20f);
@@ -140,11 +138,18 @@ public class PauseResultTutorialCameraTests : Play
             (new[] { "click EnhanceManager.SocketOneNewElement", "frames 3" }, "Try to insert\none element first"),
             (new[] { "click ShopManager.PurchaseFireElement", "frames 3" }, "After socketed,\nclick OK to proceed it"),
             (new[] { "click EnhanceManager.EnhanceConfirm", "frames 4" }, "Great Job!"),
+            (Enumerable.Repeat(new[] { next, "frames 2" }, 5).SelectMany(c => c).ToArray(), "Good Luck!"),
+            (new[] { "wait 60" }, "Hey, I forget\nto tell you\nsomething."),
+            (Enumerable.Repeat(new[] { next, "frames 2" }, 8).SelectMany(c => c).ToArray(), "Good Luck!"),
         })
         {
             Do(commands);
             Assert.Equal(chat, Text("TutorialChat"));
         }
+        for (int i = 0; i < 200 && !Named("ScoreBoard").activeSelf; i++)
+            Do("wait 1");
+        Assert.Equal("You Win!", Text("ResultTitle"));
+        Assert.False(Named("TutorialPanel").activeSelf);
     }
 
     [Fact]
@@ -156,7 +161,8 @@ public class PauseResultTutorialCameraTests : Play
         Do("touch 100 0", "frames 1");
         Assert.Equal(4f - 100f / 0.02f / 70f * 0.02f, cam.position.x, 3);
         Assert.Equal(14f, cam.position.y);
-        for (int i = 0; i < 10; i++) Do("touch 100 0", "frames 1");
+        for (int i = 0; i < 10; i++)
+            Do("touch 100 0", "frames 1");
         Assert.InRange(cam.position.x, 4f - 10f, 4f - 10f + 1.5f);
 
         Do("pinch 50", "frames 1");
@@ -168,7 +174,8 @@ public class PauseResultTutorialCameraTests : Play
         Do("pinch -100", "frames 1");
         Assert.Equal(75f, camera.fieldOfView, 3);
 
-        for (int i = 0; i < 10; i++) Do("touch 100 0", "frames 1");
+        for (int i = 0; i < 10; i++)
+            Do("touch 100 0", "frames 1");
         Assert.InRange(cam.position.x, 4f - 12.5f, 4f - 12.5f + 1.5f);
         Assert.Equal(14f, cam.position.y);
     }

@@ -24,7 +24,8 @@ public abstract class Play : IDisposable
     protected string Do(params string[] commands)
     {
         var output = new StringWriter();
-        foreach (string command in commands) Host.Exec(command, output);
+        foreach (string command in commands)
+            Host.Exec(command, output);
         return output.ToString();
     }
 
@@ -45,11 +46,12 @@ public abstract class Play : IDisposable
     protected static string Text(string name) => Named(name).GetComponent<UnityEngine.UI.Text>().text;
 
     /// <summary>Opens a level from the level list, as a player would.</summary>
-    protected void OpenLevel(int mapShiftsRight, string choose = "chooseLevelOne")
+    protected void OpenLevel(int mapShiftsRight)
     {
         Do("click Menu.StartNextScene", "frames 2");
-        for (int i = 0; i < mapShiftsRight; i++) Do("click LevelSelection.MapShiftRight");
-        Do("click LevelSelection.PromptOutLevelSelection", "click LevelSelection." + choose, "frames 12");
+        for (int i = 0; i < mapShiftsRight; i++)
+            Do("click LevelSelection.MapShiftRight");
+        Do("click LevelSelection.PromptOutLevelSelection", "click LevelSelection.chooseLevelOne", "frames 12");
     }
 
     /// <summary>Taps a node, picks a tower in the shop and confirms; the path check runs a frame later.</summary>
@@ -75,14 +77,17 @@ public abstract class Play : IDisposable
 
     protected static Bullet[] Bullets() => Engine.Live().Where(g => g.name == "Bullet(Clone)").Select(g => g.GetComponent<Bullet>()).ToArray();
 
-    /// <summary>Lost City's first level with three arrow towers, played until the result shows.</summary>
-    protected void WinLostCityOne()
+    /// <summary>Lost City's first level with three arrow towers, played from the given lives until the result shows.</summary>
+    protected void WinLostCityOne(float lives = 20)
     {
         Do("seed 3");
         OpenLevel(1);
-        foreach (string node in new[] { "Node_5", "Node_8", "Node_11" }) Build(node);
+        foreach (string node in new[] { "Node_5", "Node_8", "Node_11" })
+            Build(node);
+        PlayerStatue.lives = lives;
         Do("click WaveManager.StartWave");
-        for (int i = 0; i < 120 && !Named("ScoreBoard").activeSelf; i++) Do("wait 1");
+        for (int i = 0; i < 120 && !Named("ScoreBoard").activeSelf; i++)
+            Do("wait 1");
     }
 
     public void Dispose()

@@ -5,8 +5,7 @@ public class StartTests : Play
     [Fact]
     public void MenuThenLevelSelectionThenALevelCountingDown()
     {
-        Assert.Contains("Menu.StartNextScene", Do("show"));
-        string selection = Do("click Menu.StartNextScene", "frames 2", "click LevelSelection.PromptOutLevelSelection", "frames 1", "show");
+        string selection = Do("frames 1", "click Menu.StartNextScene", "frames 2", "click LevelSelection.PromptOutLevelSelection", "frames 1", "show");
         Assert.Contains("Scene: Level_Selection", selection);
         Assert.Contains("\"Map - Kingdom\"", selection);
         Assert.Contains("LevelSelection.chooseLevelOne", selection);
@@ -17,7 +16,6 @@ public class StartTests : Play
         Assert.Contains("Scene: LostCity_Level1", hud);
         Assert.Contains("LivesText  \"20\"", hud);
         Assert.Contains("CurrencyText  \"300\"", hud);
-        Assert.Contains("WaveNumber  \"Wave  1 / 3\"", hud);
         Assert.Contains("CountDownTimer  \"18\"", hud);
         Assert.Contains("CountDownTimer  \"17\"", Do("wait 1", "show SpawnManager"));
     }

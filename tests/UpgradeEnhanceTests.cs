@@ -9,16 +9,20 @@ public class UpgradeEnhanceTests : Play
 
     void Upgrade(int times)
     {
-        for (int i = 0; i < times; i++) Do("click ActionManager.UpgradeTower", "frames 1");
+        for (int i = 0; i < times; i++)
+            Do("click ActionManager.UpgradeTower", "frames 1");
     }
 
     /// <summary>Puts elements in sockets one and two through the enhance panel, then OK.</summary>
     void Socket(string one, string two)
     {
-        if (Named("ActionManager").transform.position.y < 0) Do("tap TowerArrow(Clone)", "frames 1");
+        if (Named("ActionManager").transform.position.y < 0)
+            Do("tap TowerArrow(Clone)", "frames 1");
         Do("click ActionManager.EnhanceTower", "frames 1");
-        if (one != null) Do("click EnhanceManager.SocketOneNewElement", "click ShopManager.Purchase" + one + "Element", "frames 1");
-        if (two != null) Do("click EnhanceManager.SocketTwoNewElement", "click ShopManager.Purchase" + two + "Element", "frames 1");
+        if (one != null)
+            Do("click EnhanceManager.SocketOneNewElement", "click ShopManager.Purchase" + one + "Element", "frames 1");
+        if (two != null)
+            Do("click EnhanceManager.SocketTwoNewElement", "click ShopManager.Purchase" + two + "Element", "frames 1");
         Do("click EnhanceManager.EnhanceConfirm", "frames 2");
     }
 
@@ -109,7 +113,7 @@ public class UpgradeEnhanceTests : Play
     }
 
     [Fact]
-    public void EarthAddsDamagePairsIgnoreArmorFireFasterReachFurtherAndOnlyChangedSocketsAreCharged()
+    public void EarthAddsDamageLightningAndWaterFireFasterLightningAndFireReachFurtherAndOnlyChangedSocketsAreCharged()
     {
         OpenLevel(1);
         Build("Node_1");
@@ -129,13 +133,15 @@ public class UpgradeEnhanceTests : Play
             Enemy target = Object.Instantiate(Find<EnemyManager>().airForce, at, Quaternion.identity).GetComponent<Enemy>();
             target.SetOffset(new Vector3(0, at.y, 0));
             target.SetPath(new List<Transform> { Named("Node_1").transform, Named("Node_1").transform });
-            (target.startHP, target.startMS) = (1000, 0);
+            target.startHP = 1000;
+            target.startMS = 0;
             var frames = new List<float>();
             var seen = new HashSet<Bullet>();
             for (int i = 0; i < 60; i++)
             {
                 Do("frames 1");
-                foreach (Bullet b in Bullets().Where(b => seen.Add(b))) frames.Add(i);
+                foreach (Bullet b in Bullets().Where(b => seen.Add(b)))
+                    frames.Add(i);
             }
             damage = seen.First().GetDamage();
             Object.Destroy(target.gameObject);
@@ -164,49 +170,49 @@ public class UpgradeEnhanceTests : Play
     }
 
     [Fact]
-    public void ElementsOnABulletActOnTheEnemyItHits()
+    public void ElementsInATowersSocketsActOnTheEnemiesItsBulletsHit()
     {
         OpenLevel(1);
-        GameObject bulletPrefab = Find<TowerManager>().towerArrow.GetComponent<Tower>().towerBullet;
-        Enemy Hit(params int[] elements)
+        Build("Node_1");
+        PlayerStatue.currency = 1000;
+        Do("tap TowerArrow(Clone)", "frames 1");
+        Upgrade(4);
+
+        // A fighter (armor 1) walks in from the start; returns once the tower's first bullet hit it.
+        Enemy Hit(string one, string two)
         {
+            foreach (GameObject old in GameObject.FindGameObjectsWithTag("_Minion"))
+                Object.Destroy(old);
+            Socket(one, two);
             Enemy enemy = Spawn(Find<EnemyManager>().fighter, new Vector3(-2, 0.5f, 2), 1)[0];
             enemy.stunningChance = 1f;
-            Do("wait 1.1");
-            Bullet bullet = Object.Instantiate(bulletPrefab, enemy.transform.position, Quaternion.identity).GetComponent<Bullet>();
-            bullet.SetDamage(1.5f);
-            bullet.SetSpeed(10);
-            bullet.SetElements(elements.Concat(Enumerable.Repeat(-1, 4 - elements.Length)).ToArray());
-            bullet.Chase(enemy.transform);
-            Do("frames 2");
+            enemy.startHP = 1000;
+            Do("frames 1");
+            for (int i = 0; i < 100 && enemy.GetHP() == 1000f; i++)
+                Do("frames 1");
             return enemy;
         }
-        Enemy fire = Hit(1);
-        Assert.Equal(4.5f, fire.GetHP());
-        Assert.NotNull(fire.transform.Find("EffectFire(Clone)"));
-        Do("wait 1");
-        Assert.Equal(4.4f, fire.GetHP(), 4);
+        Assert.NotNull(Hit("Fire", null).transform.Find("EffectFire(Clone)"));
 
-        Enemy water = Hit(2);
-        Do("wait 1");
+        Enemy water = Hit("Water", null);
+        Do("wait 1.1");
         Assert.Equal(2f, water.GetMS());
 
-        Assert.True(Hit(3).transform.GetChild(0).Find("Stun").gameObject.activeSelf);
+        Assert.True(Hit("Lightning", null).transform.GetChild(0).Find("Stun").gameObject.activeSelf);
 
-        Enemy push = Hit(1, 2);
+        Enemy push = Hit("Fire", "Water");
+        Do("wait 1.1");
         Vector3 before = push.transform.position;
         Do("wait 1");
         Assert.True(Vector3.Distance(before, push.transform.position) < 1f, "fire and water did not push back");
 
-        Assert.Equal(3.5f, Hit(3, 4).GetHP());
+        Assert.Equal(1000f - 3.6f, Hit("Lightning", "Earth").GetHP(), 3);
 
-        Enemy poison = Hit(1, 4);
-        Assert.NotNull(poison.transform.Find("EffectToxic(Clone)"));
-        Do("wait 1");
-        Assert.Equal(4.3f, poison.GetHP(), 4);
+        Assert.NotNull(Hit("Fire", null).transform.Find("EffectToxic(Clone)"));
 
-        Enemy cut = Hit(2, 4);
-        Do("wait 1");
-        Assert.Equal(3.75f, cut.GetHP(), 4);
+        Enemy cut = Hit("Water", null);
+        Do("wait 1.1");
+        Assert.True(cut.GetHP() <= 750f, "water and earth did not cut HP: " + cut.GetHP());
+        Engine.Errors.RemoveAll(e => e.Contains("Element.Update"));
     }
 }

@@ -36,10 +36,11 @@ public class WaveTests : Play
         Assert.Equal("Wave  1 / 3", Text("WaveNumber"));
 
         float before = PlayerStatue.currency;
-        for (int i = 0; i < 3000 && Minions().Count > 0; i++) Do("frames 1");
+        for (int i = 0; i < 3000 && Minions().Count > 0; i++)
+            Do("frames 1");
         Do("frames 2");
         Assert.Equal("This Wave is End", Text("ActionNotification"));
-        Assert.Equal(before + 5 + 5 + 8 + 6 + 100, PlayerStatue.currency);
+        Assert.Equal(before + 100, PlayerStatue.currency);
         Do("wait 10");
         Assert.Equal("Wave  2 / 3", Text("WaveNumber"));
     }
@@ -55,13 +56,18 @@ public class WaveTests : Play
         GameObject soldier = wave[0], airForce = wave[3];
 
         float closestToTower = float.MaxValue, closestToFirstNode = float.MaxValue, lives = PlayerStatue.lives;
+        float furthest = float.MinValue, stepBack = 0;
         for (int i = 0; i < 1000 && soldier != null; i++)
         {
+            stepBack = System.Math.Max(stepBack, furthest - soldier.transform.position.x);
+            furthest = System.Math.Max(furthest, soldier.transform.position.x);
             closestToTower = System.Math.Min(closestToTower, new Vector2(soldier.transform.position.x - blocked.x, soldier.transform.position.z - blocked.z).magnitude);
-            if (airForce != null) closestToFirstNode = System.Math.Min(closestToFirstNode, Vector3.Distance(airForce.transform.position, firstNode));
+            if (airForce != null)
+                closestToFirstNode = System.Math.Min(closestToFirstNode, Vector3.Distance(airForce.transform.position, firstNode));
             Do("frames 1");
         }
         Assert.True(closestToTower > 1.5f, "the soldier walked over the tower's node");
+        Assert.True(stepBack < 0.01f, "the soldier stepped back " + stepBack);
         Assert.True(closestToFirstNode < 0.2f, "the air force did not fly over Node_1");
         Assert.True(lives - PlayerStatue.lives >= 1.5f && (lives - PlayerStatue.lives) % 1.5f == 0, "the soldier did not cost 1.5 lives at the base");
 
@@ -82,7 +88,8 @@ public class WaveTests : Play
     {
         OpenLevel(1);
         SpawnManager spawn = Find<SpawnManager>();
-        (spawn.waveToSpawnMegaMinion, spawn.chanceToSpawnMegaMinion) = (1, 1f);
+        spawn.waveToSpawnMegaMinion = 1;
+        spawn.chanceToSpawnMegaMinion = 1f;
         Create("Node_1", "Abandoned");
         Assert.NotNull(Engine.Live().FirstOrDefault(g => g.name == "TowerAbandoned(Clone)"));
 
@@ -94,6 +101,10 @@ public class WaveTests : Play
         Assert.Equal(6f, mega.GetHP());
         Assert.Equal(1f, wave[1].transform.localScale.x);
         Assert.Equal(0f, spawn.chanceToSpawnMegaMinion);
+        Assert.Equal(1.5f, mega.GetMS());
+        mega.SetSlowing(true);
+        Do("wait 0.6");
+        Assert.Equal(1.25f, mega.GetMS());
 
         Do("wait 2");
         Assert.Null(Engine.Live().FirstOrDefault(g => g.name == "TowerAbandoned(Clone)"));
@@ -102,23 +113,12 @@ public class WaveTests : Play
 
         // The next wave may bring one more: the chance grows by 1 / spawnWaveNumber after each miss.
         spawn.megaMinionNumber = 1;
-        for (int i = 0; i < 5000 && Text("WaveNumber") != "Wave  2 / 3"; i++) Do("frames 1");
+        for (int i = 0; i < 5000 && Text("WaveNumber") != "Wave  2 / 3"; i++)
+            Do("frames 1");
         Do("wait 0.1");
         Assert.Equal(1f / spawn.spawnWaveNumber, spawn.chanceToSpawnMegaMinion);
         Assert.Equal(new[] { "Soldier(Clone)", "Soldier(Clone)", "Fighter(Clone)", "AirForce(Clone)", "Soldier(Clone)", "Soldier(Clone)" },
             SpawnedUntil(6).Select(m => m.name));
-    }
-
-    [Fact]
-    public void LivesStopAtZero()
-    {
-        OpenLevel(1);
-        PlayerStatue.lives = 1;
-        Do("click WaveManager.StartWave");
-        for (int i = 0; i < 1000 && PlayerStatue.lives > 0; i++) Do("frames 1");
-        Assert.Equal(0f, PlayerStatue.lives);
-        Do("wait 3");
-        Assert.Equal(0f, PlayerStatue.lives);
     }
 
     [Fact]

@@ -6,12 +6,12 @@ using System.Linq;
 
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+    public enum NavMeshPathStatus { PathComplete, PathPartial }
 
     public class NavMeshPath
     {
         internal List<Vector3> corners = new List<Vector3>();
-        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
+        public NavMeshPathStatus status { get; internal set; }
     }
 
     public static class NavMesh
@@ -37,7 +37,8 @@ namespace UnityEngine.AI
                 .Where(g => g.activeInHierarchy && g.GetComponent<NavMeshObstacle>() is NavMeshObstacle o && o.enabled)
                 .Select(g => g.transform.position).ToList();
             List<int> open = Enumerable.Range(0, points.Count).Where(i => !obstacles.Any(o => Flat(o, points[i]) < spacing / 2)).ToList();
-            if (open.Count == 0) return route;
+            if (open.Count == 0)
+                return route;
             int start = open.OrderBy(i => Flat(points[i], from)).First();
             int goal = Enumerable.Range(0, points.Count).OrderBy(i => Flat(points[i], to)).First();
             var cameFrom = new Dictionary<int, int> { [start] = -1 };
@@ -53,8 +54,19 @@ namespace UnityEngine.AI
             }
             complete = cameFrom.ContainsKey(goal);
             int end = complete ? goal : cameFrom.Keys.OrderBy(i => Flat(points[i], to)).First();
-            for (int i = end; i != -1; i = cameFrom[i]) route.Insert(0, new Vector3(points[i].x, to.y, points[i].z));
-            if (complete) route.Add(to);
+            for (int i = end; i != -1; i = cameFrom[i])
+                route.Insert(0, new Vector3(points[i].x, to.y, points[i].z));
+            if (complete)
+                route.Add(to);
+            // A path starts where the agent stands: a first point already passed on the way to the
+            // second is left out.
+            if (route.Count > 1)
+            {
+                Vector3 passed = from - route[0];
+                Vector3 ahead = route[1] - route[0];
+                if (passed.x * ahead.x + passed.z * ahead.z > 0f)
+                    route.RemoveAt(0);
+            }
             return route;
         }
     }
@@ -83,7 +95,8 @@ namespace UnityEngine.AI
         /// <summary>An enabled, not stopped agent walks its path at its speed.</summary>
         internal void Move(float deltaTime)
         {
-            if (!enabled || isStopped) return;
+            if (!enabled || isStopped)
+                return;
             float step = speed * deltaTime;
             while (step > 0f && corners.Count > 0)
             {

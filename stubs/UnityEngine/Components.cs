@@ -10,7 +10,11 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public readonly float length;
-        public AudioClip(string name, float length) { this.name = name; this.length = length; }
+        public AudioClip(string name, float length)
+        {
+            this.name = name;
+            this.length = length;
+        }
     }
 
     public class AudioSource : Behaviour
@@ -26,7 +30,12 @@ namespace UnityEngine
         public AudioClip clip
         {
             get => current;
-            set { if (current != value) playing = false; current = value; }
+            set
+            {
+                if (current != value)
+                    playing = false;
+                current = value;
+            }
         }
 
         public void Play()
@@ -54,7 +63,11 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material = new Material();
-        internal override void OnCloned() { if (material != null) material = new Material { color = material.color }; }
+        internal override void OnCloned()
+        {
+            if (material != null)
+                material = new Material { color = material.color };
+        }
     }
 
     public class LineRenderer : Renderer
@@ -64,7 +77,11 @@ namespace UnityEngine
         public bool useWorldSpace = true;
         public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
         public void SetPosition(int index, Vector3 position) => points[index] = position;
-        internal override void OnCloned() { base.OnCloned(); points = (Vector3[])points.Clone(); }
+        internal override void OnCloned()
+        {
+            base.OnCloned();
+            points = (Vector3[])points.Clone();
+        }
     }
 
     /// <summary>A named blank placeholder.</summary>
@@ -82,7 +99,6 @@ namespace UnityEngine
     /// <summary>A sphere around its object's position.</summary>
     public class Collider : Component
     {
-        public bool enabled = true;
         public float radius = 0.5f;
     }
 
@@ -93,11 +109,11 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>Enabled colliders of active objects on a layer in the mask, within radius plus their own.</summary>
+        /// <summary>Colliders of active objects on a layer in the mask, within radius plus their own.</summary>
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
             => Engine.Live().Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
                 .Select(g => g.GetComponent<Collider>())
-                .Where(c => c != null && c.enabled && Vector3.Distance(c.transform.position, position) <= radius + c.radius)
+                .Where(c => c != null && Vector3.Distance(c.transform.position, position) <= radius + c.radius)
                 .ToArray();
     }
 

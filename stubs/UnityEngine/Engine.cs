@@ -39,20 +39,28 @@ namespace UnityEngine
         /// <summary>Marks an object built for a scene as a prefab: out of the scene, no messages.</summary>
         public static GameObject MakePrefab(GameObject prefab)
         {
-            foreach (GameObject g in Subtree(prefab)) g.isPrefab = true;
+            foreach (GameObject g in Subtree(prefab))
+                g.isPrefab = true;
             return prefab;
         }
 
         public static void LoadScene(string name)
         {
-            foreach (GameObject g in Live().Where(g => g.transform.parent is null && !g.persistent).ToList()) DestroyNow(g);
+            foreach (GameObject g in Live().Where(g => g.transform.parent is null && !g.persistent).ToList())
+                DestroyNow(g);
             doomed.Clear();
             coroutines.RemoveAll(c => c.owner.destroyed);
             SceneName = name;
             int first = objects.Count;
             building = true;
-            try { scenes[name](); }
-            finally { building = false; }
+            try
+            {
+                scenes[name]();
+            }
+            finally
+            {
+                building = false;
+            }
             Wake(objects.Skip(first).Where(g => !g.isPrefab && g.activeInHierarchy).ToList());
         }
 
@@ -61,15 +69,26 @@ namespace UnityEngine
         {
             frame++;
             Input.BeginFrame();
-            foreach (Action answer in nextFrame.ToList()) { nextFrame.Remove(answer); answer(); }
+            foreach (Action answer in nextFrame.ToList())
+            {
+                nextFrame.Remove(answer);
+                answer();
+            }
             foreach (MonoBehaviour s in scripts.ToList())
-                if (!s.destroyed && s.awoken && !s.started && s.enabled && s.gameObject.activeInHierarchy) { s.started = true; Send(s, "Start"); }
+                if (!s.destroyed && s.awoken && !s.started && s.enabled && s.gameObject.activeInHierarchy)
+                {
+                    s.started = true;
+                    Send(s, "Start");
+                }
             foreach (MonoBehaviour s in scripts.ToList())
-                if (!s.destroyed && s.started && s.enabled && s.gameObject.activeInHierarchy) Send(s, "Update");
+                if (!s.destroyed && s.started && s.enabled && s.gameObject.activeInHierarchy)
+                    Send(s, "Update");
             foreach (Coroutine c in coroutines.ToList())
             {
-                if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) coroutines.Remove(c);
-                else if (frame >= c.readyFrame && time >= c.readyTime - 1e-6) Step(c);
+                if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy)
+                    coroutines.Remove(c);
+                else if (frame >= c.readyFrame && time >= c.readyTime - 1e-6)
+                    Step(c);
             }
             foreach (GameObject g in Live().Where(g => g.activeInHierarchy).ToList())
                 g.GetComponent<AI.NavMeshAgent>()?.Move(Time.deltaTime);
@@ -79,13 +98,29 @@ namespace UnityEngine
 
         static void EndFrame()
         {
-            foreach (var d in doomed.Where(d => d.at <= time + 1e-6).ToList()) { doomed.Remove(d); DestroyNow(d.obj); }
+            foreach (var d in doomed.Where(d => d.at <= time + 1e-6).ToList())
+            {
+                doomed.Remove(d);
+                DestroyNow(d.obj);
+            }
             if (asyncLoad != null)
             {
-                if (asyncLoad.progress >= 0.9f) { AsyncOperation op = asyncLoad; asyncLoad = null; LoadScene(op.scene); op.isDone = true; }
-                else asyncLoad.progress = Math.Min(0.9f, asyncLoad.progress + 0.3f);
+                if (asyncLoad.progress >= 0.9f)
+                {
+                    AsyncOperation op = asyncLoad;
+                    asyncLoad = null;
+                    LoadScene(op.scene);
+                    op.isDone = true;
+                }
+                else
+                    asyncLoad.progress = Math.Min(0.9f, asyncLoad.progress + 0.3f);
             }
-            if (sceneToLoad != null) { string name = sceneToLoad; sceneToLoad = null; LoadScene(name); }
+            if (sceneToLoad != null)
+            {
+                string name = sceneToLoad;
+                sceneToLoad = null;
+                LoadScene(name);
+            }
         }
 
         // ---- input from the host, delivered in the next frame ----
@@ -96,19 +131,27 @@ namespace UnityEngine
         public static void Tap(GameObject target)
         {
             Press();
-            foreach (MonoBehaviour s in target.components.OfType<MonoBehaviour>().ToList()) Send(s, "OnMouseEnter");
-            foreach (MonoBehaviour s in target.components.OfType<MonoBehaviour>().ToList()) Send(s, "OnMouseDown");
+            foreach (MonoBehaviour s in target.components.OfType<MonoBehaviour>().ToList())
+                Send(s, "OnMouseEnter");
+            foreach (MonoBehaviour s in target.components.OfType<MonoBehaviour>().ToList())
+                Send(s, "OnMouseDown");
         }
 
         public static void Press() => Input.next.mouse = true;
 
-        public static void AppPause() { foreach (MonoBehaviour s in Awake()) Send(s, "OnApplicationPause", true); }
+        public static void AppPause()
+        {
+            foreach (MonoBehaviour s in Awake())
+                Send(s, "OnApplicationPause", true);
+        }
 
         internal static void Quit()
         {
-            if (HasQuit) return;
+            if (HasQuit)
+                return;
             HasQuit = true;
-            foreach (MonoBehaviour s in Awake()) Send(s, "OnApplicationQuit");
+            foreach (MonoBehaviour s in Awake())
+                Send(s, "OnApplicationQuit");
         }
 
         static List<MonoBehaviour> Awake() => scripts.Where(s => !s.destroyed && s.awoken).ToList();
@@ -120,27 +163,36 @@ namespace UnityEngine
         {
             c.gameObject = g;
             g.components.Add(c);
-            if (c is MonoBehaviour s) scripts.Add(s);
+            if (c is MonoBehaviour s)
+                scripts.Add(s);
         }
 
         internal static IEnumerable<GameObject> Subtree(GameObject root)
         {
             yield return root;
             foreach (Transform child in root.transform.children.ToList())
-                foreach (GameObject g in Subtree(child.gameObject)) yield return g;
+                foreach (GameObject g in Subtree(child.gameObject))
+                    yield return g;
         }
 
         /// <summary>Newly active objects: play-on-awake sources start, scripts not yet awake get Awake.</summary>
         internal static void Wake(IEnumerable<GameObject> gameObjects)
         {
-            if (building) return;
+            if (building)
+                return;
             foreach (GameObject g in gameObjects.ToList())
             {
-                if (g.isPrefab || g.destroyed) continue;
+                if (g.isPrefab || g.destroyed)
+                    continue;
                 foreach (AudioSource source in g.components.OfType<AudioSource>().ToList())
-                    if (source.clip != null && source.playOnAwake) source.Play();
+                    if (source.clip != null && source.playOnAwake)
+                        source.Play();
                 foreach (MonoBehaviour s in g.components.OfType<MonoBehaviour>().ToList())
-                    if (!s.awoken && !s.destroyed) { s.awoken = true; Send(s, "Awake"); }
+                    if (!s.awoken && !s.destroyed)
+                    {
+                        s.awoken = true;
+                        Send(s, "Awake");
+                    }
             }
         }
 
@@ -154,9 +206,16 @@ namespace UnityEngine
                         .FirstOrDefault(m => m.Name == message && m.GetParameters().Length == args.Length);
                 messages[key] = method;
             }
-            if (method == null) return;
-            try { method.Invoke(target, args); }
-            catch (TargetInvocationException e) { Report(e.InnerException); }
+            if (method == null)
+                return;
+            try
+            {
+                method.Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                Report(e.InnerException);
+            }
         }
 
         public static void Report(Exception e)
@@ -170,29 +229,34 @@ namespace UnityEngine
         // ---- Destroy ----
         internal static void Destroy(Object obj, float delay)
         {
-            if (obj is null || obj.destroyed) return;
+            if (obj is null || obj.destroyed)
+                return;
             doomed.Add((obj, time + delay));
         }
 
         static void DestroyNow(Object obj)
         {
-            if (obj is null || obj.destroyed) return;
+            if (obj is null || obj.destroyed)
+                return;
             if (obj is GameObject root)
             {
                 List<GameObject> all = Subtree(root).ToList();
                 foreach (GameObject g in all)
                     foreach (MonoBehaviour s in g.components.OfType<MonoBehaviour>().ToList())
-                        if (s.awoken && !s.destroyed) Send(s, "OnDestroy");
+                        if (s.awoken && !s.destroyed)
+                            Send(s, "OnDestroy");
                 Forget(root);
             }
             else if (obj is Component c)
             {
-                if (c is MonoBehaviour s && s.awoken) Send(s, "OnDestroy");
+                if (c is MonoBehaviour s && s.awoken)
+                    Send(s, "OnDestroy");
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
                 scripts.Remove(c as MonoBehaviour);
             }
-            else obj.destroyed = true;
+            else
+                obj.destroyed = true;
         }
 
         static void Forget(GameObject root)
@@ -200,7 +264,8 @@ namespace UnityEngine
             foreach (GameObject g in Subtree(root).ToList())
             {
                 g.destroyed = true;
-                foreach (Component c in g.components) c.destroyed = true;
+                foreach (Component c in g.components)
+                    c.destroyed = true;
             }
             root.transform.parent?.children.Remove(root.transform);
             scripts.RemoveAll(s => s.destroyed);
@@ -210,10 +275,17 @@ namespace UnityEngine
         /// <summary>A new start of the game: nothing of the last run is left but the saved PlayerPrefs.</summary>
         public static void Boot(string firstScene)
         {
-            foreach (GameObject g in objects.Where(g => g.transform.parent is null).ToList()) Forget(g);
-            coroutines.Clear(); doomed.Clear(); nextFrame.Clear(); Errors.Clear();
-            sceneToLoad = null; asyncLoad = null; HasQuit = false;
-            Input.next = new Input.State(); Input.EndFrame();
+            foreach (GameObject g in objects.Where(g => g.transform.parent is null).ToList())
+                Forget(g);
+            coroutines.Clear();
+            doomed.Clear();
+            nextFrame.Clear();
+            Errors.Clear();
+            sceneToLoad = null;
+            asyncLoad = null;
+            HasQuit = false;
+            Input.next = new Input.State();
+            Input.EndFrame();
             PlayerPrefs.Reload();
             Social.Reset();
             foreach (Type t in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(r => r.Name == typeof(Engine).Assembly.GetName().Name)).SelectMany(a => a.GetTypes()))
@@ -258,14 +330,16 @@ namespace UnityEngine
             to.transform.localPosition = from.transform.localPosition;
             to.transform.localRotation = from.transform.localRotation;
             to.transform.localScale = from.transform.localScale;
-            if (parent != null) to.transform.SetParentLocal(parent);
+            if (parent != null)
+                to.transform.SetParentLocal(parent);
             foreach (Component c in from.components.Where(c => !(c is Transform) && !c.destroyed))
             {
                 var copy = (Component)Activator.CreateInstance(c.GetType());
                 Attach(to, copy);
                 map[c] = copy;
             }
-            foreach (Transform child in from.transform.children) Copy(child.gameObject, to.transform, map);
+            foreach (Transform child in from.transform.children)
+                Copy(child.gameObject, to.transform, map);
             return to;
         }
 
@@ -281,9 +355,20 @@ namespace UnityEngine
         static void Step(Coroutine c)
         {
             bool more;
-            try { more = c.routine.MoveNext(); }
-            catch (Exception e) { Report(e); more = false; }
-            if (!more) { coroutines.Remove(c); return; }
+            try
+            {
+                more = c.routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Report(e);
+                more = false;
+            }
+            if (!more)
+            {
+                coroutines.Remove(c);
+                return;
+            }
             c.readyFrame = frame + 1;
             c.readyTime = c.routine.Current is WaitForSeconds w ? time + w.seconds : 0;
         }
@@ -304,9 +389,9 @@ namespace UnityEngine
         public static int height => 1000;
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Moved }
 
     public struct Touch
     {
@@ -318,11 +403,20 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal class State { public HashSet<KeyCode> keys = new HashSet<KeyCode>(); public Touch[] touches = new Touch[0]; public bool mouse; }
+        internal class State
+        {
+            public HashSet<KeyCode> keys = new HashSet<KeyCode>();
+            public Touch[] touches = new Touch[0];
+            public bool mouse;
+        }
         internal static State next = new State();
         static State now = new State();
 
-        internal static void BeginFrame() { now = next; next = new State(); }
+        internal static void BeginFrame()
+        {
+            now = next;
+            next = new State();
+        }
         internal static void EndFrame() => now = new State();
 
         public static bool GetKeyDown(KeyCode key) => now.keys.Contains(key);

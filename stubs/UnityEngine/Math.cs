@@ -8,7 +8,11 @@ namespace UnityEngine
     public struct Vector2
     {
         public float x, y;
-        public Vector2(float x, float y) { this.x = x; this.y = y; }
+        public Vector2(float x, float y)
+        {
+            this.x = x;
+            this.y = y;
+        }
         public float magnitude => MathF.Sqrt(x * x + y * y);
         public Vector2 normalized => magnitude > 1e-5f ? this / magnitude : new Vector2(0, 0);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -20,7 +24,12 @@ namespace UnityEngine
     public struct Vector3
     {
         public float x, y, z;
-        public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+        public Vector3(float x, float y, float z)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+        }
         public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
@@ -41,7 +50,13 @@ namespace UnityEngine
     {
         const float Deg2Rad = MathF.PI / 180f;
         public float x, y, z, w;
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public Quaternion(float x, float y, float z, float w)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+            this.w = w;
+        }
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
         N.Quaternion Num => new N.Quaternion(x, y, z, w);
         static Quaternion From(N.Quaternion q) => new Quaternion(q.X, q.Y, q.Z, q.W);
@@ -52,7 +67,8 @@ namespace UnityEngine
         public static Quaternion LookRotation(Vector3 forward)
         {
             N.Vector3 f = N.Vector3.Normalize(forward.Num), up = N.Vector3.UnitY;
-            if (MathF.Abs(N.Vector3.Dot(f, up)) > 0.9999f) up = N.Vector3.UnitZ;
+            if (MathF.Abs(N.Vector3.Dot(f, up)) > 0.9999f)
+                up = N.Vector3.UnitZ;
             N.Vector3 right = N.Vector3.Normalize(N.Vector3.Cross(up, f)), top = N.Vector3.Cross(f, right);
             var m = new N.Matrix4x4(right.X, right.Y, right.Z, 0, top.X, top.Y, top.Z, 0, f.X, f.Y, f.Z, 0, 0, 0, 0, 1);
             return From(System.Numerics.Quaternion.CreateFromRotationMatrix(m));
@@ -81,7 +97,13 @@ namespace UnityEngine
     public struct Color
     {
         public float r, g, b, a;
-        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public Color(float r, float g, float b, float a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
         public static Color red => new Color(1, 0, 0);
         public static Color blue => new Color(0, 0, 1);

@@ -42,7 +42,8 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            if (target is GameObject g) g.persistent = true;
+            if (target is GameObject g)
+                g.persistent = true;
         }
     }
 
@@ -70,10 +71,12 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (activeSelf == value) return;
+            if (activeSelf == value)
+                return;
             bool was = activeInHierarchy;
             activeSelf = value;
-            if (!was && activeInHierarchy) Engine.Wake(Engine.Subtree(this).Where(g => g.activeInHierarchy));
+            if (!was && activeInHierarchy)
+                Engine.Wake(Engine.Subtree(this).Where(g => g.activeInHierarchy));
         }
 
         public T GetComponent<T>() where T : class => components.FirstOrDefault(c => c is T && !c.destroyed) as T;
@@ -83,10 +86,12 @@ namespace UnityEngine
         internal Component AddComponent(Type type)
         {
             foreach (RequireComponent need in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (!components.Any(c => need.type.IsInstanceOfType(c) && !c.destroyed)) AddComponent(need.type);
+                if (!components.Any(c => need.type.IsInstanceOfType(c) && !c.destroyed))
+                    AddComponent(need.type);
             var component = (Component)Activator.CreateInstance(type);
             Engine.Attach(this, component);
-            if (!Engine.building && !isPrefab && activeInHierarchy) Engine.Wake(new[] { this });
+            if (!Engine.building && !isPrefab && activeInHierarchy)
+                Engine.Wake(new[] { this });
             return component;
         }
 
@@ -135,7 +140,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public enum Space { World, Self }
+    public enum Space { World }
 
     public class Transform : Component, IEnumerable
     {
@@ -173,7 +178,11 @@ namespace UnityEngine
                 : parentTransform.position + parentTransform.rotation * Vector3.Scale(parentTransform.lossyScale, localPosition);
             set
             {
-                if (parentTransform is null) { localPosition = value; return; }
+                if (parentTransform is null)
+                {
+                    localPosition = value;
+                    return;
+                }
                 Vector3 local = Quaternion.Inverse(parentTransform.rotation) * (value - parentTransform.position);
                 Vector3 scale = parentTransform.lossyScale;
                 localPosition = new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
@@ -193,11 +202,8 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) => position += rotation * translation;
 
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            if (relativeTo == Space.World) position += translation;
-            else Translate(translation);
-        }
+        /// <summary>Space.World is the only space the scripts pass.</summary>
+        public void Translate(Vector3 translation, Space relativeTo) => position += translation;
 
         public void Rotate(float x, float y, float z) => localRotation *= Quaternion.Euler(x, y, z);
         public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
@@ -211,13 +217,15 @@ namespace UnityEngine
 
         public void LookAt(Transform target)
         {
-            if (target != null) LookAt(target.position);
+            if (target != null)
+                LookAt(target.position);
         }
 
         public void LookAt(Vector3 worldPosition)
         {
             Vector3 direction = worldPosition - position;
-            if (direction.magnitude > 0f) rotation = Quaternion.LookRotation(direction);
+            if (direction.magnitude > 0f)
+                rotation = Quaternion.LookRotation(direction);
         }
     }
 
