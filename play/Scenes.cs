@@ -184,13 +184,12 @@ public static class Scenes
         return g;
     }
 
-    /// <summary>A panel that ControlPanel slides 300 px up onto the screen.</summary>
-    static GameObject Panel(string name, out Vector3 offset, out Vector2 resolution)
-    {
-        offset = new Vector3(0, 300, 0);
-        resolution = new Vector2(1600, 1000);
-        return Obj(name, null, 800, -100);
-    }
+    /// <summary>How far ControlPanel slides a panel up onto the screen, and the screen it is laid out for.</summary>
+    static readonly Vector3 PanelOffset = new Vector3(0, 300, 0);
+    static readonly Vector2 PanelResolution = new Vector2(1600, 1000);
+
+    /// <summary>A panel that starts below the screen.</summary>
+    static GameObject Panel(string name) => Obj(name, null, 800, -100);
 
     static void Level(bool withTutorial)
     {
@@ -424,10 +423,10 @@ public static class Scenes
         enemies.airForcePositionOffset = new Vector3(0, 3, 0);
 
         // Tower action panel: upgrade, enhance, mutate (index 2), destroy (last)
-        GameObject actions = Panel("ActionManager", out Vector3 offset, out Vector2 resolution);
+        GameObject actions = Panel("ActionManager");
         ActionManager action = Add<ActionManager>(actions);
-        action.offset = offset;
-        action.resolutionOffset = resolution;
+        action.offset = PanelOffset;
+        action.resolutionOffset = PanelResolution;
         action.actionNotification = actionNote;
         action.currencyNotification = currencyNote;
         action.upgradePrice = Label(Control(actions, "ActionManager.UpgradeTower", action), "UpgradePrice", "");
@@ -435,11 +434,11 @@ public static class Scenes
             Control(actions, "ActionManager." + m, action);
 
         // Shop: towers on layer 21, elements on layer 22
-        GameObject shopPanel = Panel("ShopManager", out offset, out resolution);
+        GameObject shopPanel = Panel("ShopManager");
         Add<AudioSource>(shopPanel);
         ShopManager shop = Add<ShopManager>(shopPanel);
-        shop.offset = offset;
-        shop.resolutionOffset = resolution;
+        shop.offset = PanelOffset;
+        shop.resolutionOffset = PanelResolution;
         shop.notification = actionNote;
         Text TowerButton(string method, TowerManager.Tower kind)
         {
@@ -470,11 +469,11 @@ public static class Scenes
         Control(shopPanel, "ShopManager.PurchaseNoneElement", shop).layer = 22;
 
         // Sockets: cancel, socket one, socket two, OK last
-        GameObject enhancePanel = Panel("EnhanceManager", out offset, out resolution);
+        GameObject enhancePanel = Panel("EnhanceManager");
         Add<AudioSource>(enhancePanel);
         EnhanceManager enhance = Add<EnhanceManager>(enhancePanel);
-        enhance.offset = offset;
-        enhance.resolutionOffset = resolution;
+        enhance.offset = PanelOffset;
+        enhance.resolutionOffset = PanelResolution;
         enhance.actionNotification = actionNote;
         enhance.currencyNotification = currencyNote;
         enhance.elementLock = Spr("SocketLocked");
@@ -488,11 +487,11 @@ public static class Scenes
         Add<Image>(Control(enhancePanel, "EnhanceManager.SocketTwoNewElement", enhance));
         Control(enhancePanel, "EnhanceManager.EnhanceConfirm", enhance);
 
-        GameObject mutatePanel = Panel("MutateManager", out offset, out resolution);
+        GameObject mutatePanel = Panel("MutateManager");
         Add<AudioSource>(mutatePanel);
         MutateManager mutate = Add<MutateManager>(mutatePanel);
-        mutate.offset = offset;
-        mutate.resolutionOffset = resolution;
+        mutate.offset = PanelOffset;
+        mutate.resolutionOffset = PanelResolution;
         mutate.actionNotification = actionNote;
         mutate.currencyNotification = currencyNote;
         foreach (string slot in new[] { "First_Mutate_Tower", "Second_Mutate_Tower", "Result_Mutate_Tower" })
@@ -514,10 +513,10 @@ public static class Scenes
         mutate.mutateCost = 30;
         mutate.probability = 0.2f;
 
-        GameObject confirmPanel = Panel("Confirmation", out offset, out resolution);
+        GameObject confirmPanel = Panel("Confirmation");
         Confirmation confirmation = Add<Confirmation>(confirmPanel);
-        confirmation.offset = offset;
-        confirmation.resolutionOffset = resolution;
+        confirmation.offset = PanelOffset;
+        confirmation.resolutionOffset = PanelResolution;
         confirmation.message = Add<Text>(Obj("Message", confirmPanel));
         Control(confirmPanel, "Confirmation.ConfirmAction", confirmation);
         Control(confirmPanel, "Confirmation.CancelAction", confirmation);

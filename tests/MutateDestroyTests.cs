@@ -75,7 +75,7 @@ public class MutateDestroyTests : Play
     {
         OpenLevel(1);
         Build("Node_5");
-        Do("tap Node_8", "click ShopManager.PurchaseCannonTower", "frames 1", "click ShopManager.ConfirmAction", "frames 2");
+        Build("Node_8", "PurchaseCannonTower");
         Do("tap TowerCannon(Clone)", "frames 1", "click ActionManager.DestroyTower", "frames 1");
         Assert.Equal("Confirm Destroy Tower?", Text("Message"));
         Do("click Confirmation.CancelAction", "frames 2");
