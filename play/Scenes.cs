@@ -362,7 +362,6 @@ public static class Scenes
         {
             t.isAura = true;
             t.visibleEnemyMask = 1 << 11;
-            t.auraPercentage = 0.1f;
         });
         towers.towerAbandoned = TowerPrefab("TowerAbandoned", t => { });
         Vector3 onNode = new Vector3(0, 0.5f, 0);

@@ -18,7 +18,11 @@ public class Element : MonoBehaviour
 
     void Update()
     {
-        // Turns around the parent about world up at rotateSpeed degrees per second.
-        transform.RotateAround(transform.parent.position, Vector3.up, rotateSpeed * Time.deltaTime);
+        // Turns around the parent about world up at rotateSpeed degrees per second; one left
+        // without a parent only waits for its Destroy.
+        if (transform.parent != null)
+        {
+            transform.RotateAround(transform.parent.position, Vector3.up, rotateSpeed * Time.deltaTime);
+        }
     }
 }

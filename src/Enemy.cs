@@ -266,7 +266,8 @@ public class Enemy : MonoBehaviour
                 audioSource = GetComponent<AudioSource>();
             }
 
-            if (!audioSource.isPlaying && soundReplayCountDown > 0f)
+            // Only the enemy that holds the shared source counts the shared countdown down.
+            if (audioSource == GetComponent<AudioSource>() && !audioSource.isPlaying && soundReplayCountDown > 0f)
             {
                 soundReplayCountDown -= Time.deltaTime;
             }
@@ -385,9 +386,8 @@ public class Enemy : MonoBehaviour
             return;
         }
 
-        // The ratio uses startHP, so a mega enemy starts at 2.0 and stays green until half its HP
-        // is gone.
-        float hpRatio = currHP / startHP;
+        // The ratio is to the full HP, which a mega enemy has doubled.
+        float hpRatio = currHP / (isMega ? startHP * 2 : startHP);
 
         float newWidth = startHpBarWidth * hpRatio;
         hpBarUI.rectTransform.sizeDelta = new Vector2(newWidth, hpBarUI.rectTransform.sizeDelta.y);
@@ -539,7 +539,7 @@ public class Enemy : MonoBehaviour
                     if (child.gameObject.CompareTag("Stun_Statue"))
                     {
                         child.gameObject.SetActive(true);
-                        stunningTime = elementManager.effectRemainingTime;
+                        stunningTime = stunningEffectTime;
                     }
                 }
             }

@@ -110,14 +110,12 @@ public class Menu : MonoBehaviour
     {
         if (instruction != null)
         {
-            // Needs towerInstruction to hold an Instruction component whenever instruction is
-            // assigned.
-            towerInstruction.GetComponent<Instruction>().SetTowerInstruction(true);
             instruction.SetActive(false);
         }
 
         if (towerInstruction != null)
         {
+            towerInstruction.GetComponent<Instruction>().SetTowerInstruction(true);
             towerInstruction.SetActive(true);
         }
     }
@@ -126,12 +124,12 @@ public class Menu : MonoBehaviour
     {
         if (instruction != null)
         {
-            towerInstruction.GetComponent<Instruction>().SetElementInstruction(true);
             instruction.SetActive(false);
         }
 
         if (towerInstruction != null)
         {
+            towerInstruction.GetComponent<Instruction>().SetElementInstruction(true);
             towerInstruction.SetActive(true);
         }
     }

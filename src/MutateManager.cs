@@ -86,9 +86,9 @@ public class MutateManager : MonoBehaviour
 				{
 					resultTowerImg = transform.GetChild(i).GetComponent<RawImage>();
 
-					if (resultTowerImg.GetComponent<RawImage>() == null)
+					if (resultTowerImg == null)
 					{
-						resultTowerImg.gameObject.AddComponent<RawImage>();
+						resultTowerImg = transform.GetChild(i).gameObject.AddComponent<RawImage>();
 					}
 					break;
 				}

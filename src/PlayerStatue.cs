@@ -91,7 +91,9 @@ public class PlayerStatue : MonoBehaviour {
     void OnApplicationPause(bool pause) {
         if (pause) {
             isPausing = true;
-            pauseMenu.SetActive(true);
+            if (pauseMenu != null) {
+                pauseMenu.SetActive(true);
+            }
         }
     }
 
@@ -176,20 +178,20 @@ public class PlayerStatue : MonoBehaviour {
 
     public void PromptOutTowerInstruction() {
         if (instruction != null) {
-            towerInstruction.GetComponent<Instruction>().SetTowerInstruction(true);
             instruction.SetActive(false);
         }
         if (towerInstruction != null) {
+            towerInstruction.GetComponent<Instruction>().SetTowerInstruction(true);
             towerInstruction.SetActive(true);
         }
     }
 
     public void PromptOutElementInstruction() {
         if (instruction != null) {
-            towerInstruction.GetComponent<Instruction>().SetElementInstruction(true);
             instruction.SetActive(false);
         }
         if (towerInstruction != null) {
+            towerInstruction.GetComponent<Instruction>().SetElementInstruction(true);
             towerInstruction.SetActive(true);
         }
     }

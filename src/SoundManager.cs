@@ -75,8 +75,7 @@ public class SoundManager : MonoBehaviour
         // Instance
         if (instance != null)
         {
-            // A duplicate is left active without being registered; it still saves its own volumes
-            // when it is destroyed.
+            // A duplicate is left active without being registered, and saves nothing.
             Debug.Log("More than 1 Action Manager.cs appear on this Scene");
 
             return;
@@ -148,14 +147,20 @@ public class SoundManager : MonoBehaviour
     private void OnDestroy()
     {
         // Update The Music Volume After Destroyed
-        PlayerPrefs.SetFloat("Music_Volume", musicVolume);
-        PlayerPrefs.SetFloat("Sound_Volume", soundVolume);
+        if (instance == this)
+        {
+            PlayerPrefs.SetFloat("Music_Volume", musicVolume);
+            PlayerPrefs.SetFloat("Sound_Volume", soundVolume);
+        }
     }
 
     private void OnApplicationQuit()
     {
         // Update The Music Volume After Quit
-        PlayerPrefs.SetFloat("Music_Volume", musicVolume);
-        PlayerPrefs.SetFloat("Sound_Volume", soundVolume);
+        if (instance == this)
+        {
+            PlayerPrefs.SetFloat("Music_Volume", musicVolume);
+            PlayerPrefs.SetFloat("Sound_Volume", soundVolume);
+        }
     }
 }

@@ -193,12 +193,15 @@ public class SpawnManager : MonoBehaviour
                     }
                     else if (countDown < 2) 
                     {
-                        // Play Sound
-                        audioSource.Stop();
+                        // Play Sound once, not again on each frame of this second
+                        if (!audioSource.isPlaying)
+                        {
+                            audioSource.Stop();
                         
-                        audioSource.clip = waveStartSound;
-                        audioSource.volume = soundManager.GetSoundVolume();
-                        audioSource.Play();
+                            audioSource.clip = waveStartSound;
+                            audioSource.volume = soundManager.GetSoundVolume();
+                            audioSource.Play();
+                        }
 
                         // Notification
                         notification.SetText("Wave Coming in 1!");
@@ -423,10 +426,9 @@ public class SpawnManager : MonoBehaviour
     {
         if (spawnPoint.Count > 0)
         {
-            ChooseSoldierToSpawn();
-
-            GameObject enemyToSpawn = enemyManager.GetEnemyToSpawn();
-            Vector3 positionOffset = enemyManager.GetEnemySpawnPosition();
+            // The soldier is read directly, so the group that a wave is spawning keeps its type.
+            GameObject enemyToSpawn = enemyManager.soldier;
+            Vector3 positionOffset = enemyManager.soldierPositionOffset;
 
             enemy = Instantiate(enemyToSpawn, spawnPoint[0].position + positionOffset, Quaternion.identity);
             enemy.GetComponent<Enemy>().SetOffset(positionOffset);

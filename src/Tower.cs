@@ -85,7 +85,7 @@ public class Tower : MonoBehaviour
     private float particleLifeTime = 0.25f;
 
     [Range(0,1)]
-    public float auraPercentage = 10f;
+    public float auraPercentage = 0.1f;
 
     public Vector3 elementOffset;
     private int[] elementSocket;

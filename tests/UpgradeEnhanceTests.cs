@@ -164,9 +164,6 @@ public class UpgradeEnhanceTests : Play
         Spawn(Find<EnemyManager>().soldier, beyondRange, 1);
         Do("frames 3");
         Assert.NotEmpty(Bullets());
-        // Swapping an element unparents the old element object and destroys it at the end of the
-        // frame; its own Update still runs that frame without a parent (left as the game has it).
-        Engine.Errors.RemoveAll(e => e.Contains("Element.Update"));
     }
 
     [Fact]
@@ -213,6 +210,5 @@ public class UpgradeEnhanceTests : Play
         Enemy cut = Hit("Water", null);
         Do("wait 1.1");
         Assert.True(cut.GetHP() <= 750f, "water and earth did not cut HP: " + cut.GetHP());
-        Engine.Errors.RemoveAll(e => e.Contains("Element.Update"));
     }
 }

@@ -27,12 +27,18 @@ public class WaveTests : Play
         Assert.Equal("Wave Coming in 3!", Text("ActionNotification"));
         Do("wait 1");
         Assert.Equal("Wave Coming in 2!", Text("ActionNotification"));
+        Find<SpawnManager>().fighterSpawnNumber = 2;
         Do("click WaveManager.StartWave", "frames 1");
         Assert.Equal("Wave Coming in 1!", Text("ActionNotification"));
         Assert.False(Named("WaveManager.StartWave").activeSelf);
+        Assert.Contains("playing=WaveStart", Do("show SpawnManager"));
+        Assert.DoesNotContain("playing=WaveStart", Do("wait 2.1", "show SpawnManager"));
 
+        // A tower's path check in the middle of the fighter group leaves the group as it is.
+        SpawnedUntil(3);
+        Create("Node_8", "Abandoned");
         List<GameObject> wave = SpawnedUntil(4);
-        Assert.Equal(new[] { "Soldier(Clone)", "Soldier(Clone)", "Fighter(Clone)", "AirForce(Clone)" }, wave.Select(m => m.name));
+        Assert.Equal(new[] { "Soldier(Clone)", "Soldier(Clone)", "Fighter(Clone)", "Fighter(Clone)" }, wave.Select(m => m.name));
         Assert.Equal("Wave  1 / 3", Text("WaveNumber"));
 
         float before = PlayerStatue.currency;
