@@ -196,8 +196,6 @@ public class SpawnManager : MonoBehaviour
                         // Play Sound once, not again on each frame of this second
                         if (!audioSource.isPlaying)
                         {
-                            audioSource.Stop();
-                        
                             audioSource.clip = waveStartSound;
                             audioSource.volume = soundManager.GetSoundVolume();
                             audioSource.Play();
