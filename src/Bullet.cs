@@ -132,7 +132,7 @@ public class Bullet : MonoBehaviour
                         enemy.SetSlowing(true);
                         break;
                     case 3:
-                        enemy.SetStunnning(true);
+                        enemy.SetStunning(true);
                         break;
                     case 4:
                         break;

@@ -488,10 +488,10 @@ public class Enemy : MonoBehaviour
         {
             // Caps HP at a fraction of max, e.g. startHP 3 with 0.25 gives 2.25; HP already lower
             // is left alone.
-            float temp = startHP * (1f - reduceHpPercentage);
-            if (temp < currHP)
+            float cappedHP = startHP * (1f - reduceHpPercentage);
+            if (cappedHP < currHP)
             {
-                currHP = temp;
+                currHP = cappedHP;
             }
             isReducingHP = false;
         }
@@ -521,7 +521,7 @@ public class Enemy : MonoBehaviour
         }
     }
 
-    public void SetStunnning(bool stunning)
+    public void SetStunning(bool stunning)
     {
         // A stunned enemy cannot be re-stunned, so its timer is not refreshed by further hits.
         if (!isStunning)

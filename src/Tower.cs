@@ -959,7 +959,7 @@ public class Tower : MonoBehaviour
             ElementEffect(target);
 
             bool isEarth = CurrentElement(true, false, false);
-            bool isLightning = CurrentElement(false, true, false);
+            bool isMagnetic = CurrentElement(false, true, false);
             float currentDamage = damage;
             currentDamage += damage * (level - 1) * bonusDamageByLevel;
             currentDamage += damage * buff;
@@ -1004,7 +1004,7 @@ public class Tower : MonoBehaviour
 
             float currentFireRate = fireRate;
             currentFireRate -= (fireRate / (totalLevel / 1.5f)) * (level - 1) / (totalLevel - 1);
-            if (isLightning)
+            if (isMagnetic)
             {
                 currentFireRate -= fireRate * elementBonusSpeedPercentage;
             }
@@ -1036,7 +1036,7 @@ public class Tower : MonoBehaviour
                         enemy.SetSlowing(true);
                         break;
                     case (int)ElementManager.Element.Lightning:
-                        enemy.SetStunnning(true);
+                        enemy.SetStunning(true);
                         break;
                 }
             }
