@@ -69,7 +69,7 @@ public class Bullet : MonoBehaviour
 
     void HitTarget()
     {
-        // Must run before damage: the 3 and 4 pair sets isIgnoreArmor for this same hit.
+        // Must run before damage: the Lightning and Earth pair sets isIgnoreArmor for this same hit.
         ElementEffect();
 		
         Enemy enemy = target.GetComponent<Enemy>();
@@ -109,9 +109,9 @@ public class Bullet : MonoBehaviour
     }
 
     /// <summary>
-    /// Socket values 0 and -1 mean empty. A single element applies its own effect (4 alone does
-    /// nothing). A pair applies a combined effect regardless of order. Three or more filled sockets
-    /// apply nothing.
+    /// Socket values 0 and -1 mean empty. A single element applies its own effect (Earth alone
+    /// does nothing). A pair applies a combined effect regardless of order. Three or more filled
+    /// sockets apply nothing.
     /// </summary>
     public void ElementEffect()
     {
@@ -125,16 +125,16 @@ public class Bullet : MonoBehaviour
             {
                 switch (elements[i])
                 {
-                    case 1:
+                    case (int)ElementManager.Element.Fire:
                         enemy.SetBurning(true);
                         break;
-                    case 2:
+                    case (int)ElementManager.Element.Water:
                         enemy.SetSlowing(true);
                         break;
-                    case 3:
+                    case (int)ElementManager.Element.Lightning:
                         enemy.SetStunning(true);
                         break;
-                    case 4:
+                    case (int)ElementManager.Element.Earth:
                         break;
                 }
             }
@@ -147,25 +147,29 @@ public class Bullet : MonoBehaviour
             int index = 0;
             foreach (int element in elements)
             {
-                if (element != 0 && element != -1)
+                if (element != (int)ElementManager.Element.None && element != -1)
                 {
                     actualElement[index++] = element;
                 }
             }
 
-            if (actualElement[0] == 1 && actualElement[1] == 2 || actualElement[1] == 1 && actualElement[0] == 2)
+            if (actualElement[0] == (int)ElementManager.Element.Fire && actualElement[1] == (int)ElementManager.Element.Water ||
+                actualElement[1] == (int)ElementManager.Element.Fire && actualElement[0] == (int)ElementManager.Element.Water)
             {
                 enemy.SetPushingBack(true);
             }
-            else if (actualElement[0] == 3 && actualElement[1] == 4 || actualElement[1] == 3 && actualElement[0] == 4)
+            else if (actualElement[0] == (int)ElementManager.Element.Lightning && actualElement[1] == (int)ElementManager.Element.Earth ||
+                actualElement[1] == (int)ElementManager.Element.Lightning && actualElement[0] == (int)ElementManager.Element.Earth)
             {
                 isIgnoreArmor = true;
             }
-            else if (actualElement[0] == 1 && actualElement[1] == 4 || actualElement[1] == 1 && actualElement[0] == 4)
+            else if (actualElement[0] == (int)ElementManager.Element.Fire && actualElement[1] == (int)ElementManager.Element.Earth ||
+                actualElement[1] == (int)ElementManager.Element.Fire && actualElement[0] == (int)ElementManager.Element.Earth)
             {
                 enemy.SetPoisoning(true);
             }
-            else if (actualElement[0] == 2 && actualElement[1] == 4 || actualElement[1] == 2 && actualElement[0] == 4)
+            else if (actualElement[0] == (int)ElementManager.Element.Water && actualElement[1] == (int)ElementManager.Element.Earth ||
+                actualElement[1] == (int)ElementManager.Element.Water && actualElement[0] == (int)ElementManager.Element.Earth)
             {
                 enemy.SetReducingHP(true);
             }

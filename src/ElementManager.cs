@@ -49,7 +49,6 @@ public class ElementManager : MonoBehaviour
 
     /// <summary>
     /// The numeric values are what sockets store: None 0, Fire 1, Water 2, Lightning 3, Earth 4.
-    /// EnhanceManager compares against these literals, so reordering breaks saved sockets.
     /// </summary>
     public enum Element
     {

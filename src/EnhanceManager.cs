@@ -90,18 +90,18 @@ public class EnhanceManager : MonoBehaviour
         {
             if (currSocket < transform.childCount)
             {
-                bool check = true;
+                bool canInsert = true;
                 // Only the first totalSocket entries are checked. None (0) never counts as a
                 // repeat, so any socket can always be emptied.
                 for (int i = 0; i < tempUseSocket.Length && i < totalSocket; i++)
                 {
-                    if (tempUseSocket[i] == (int)elementManager.GetElementToEnhanceIndex() && (int)elementManager.GetElementToEnhanceIndex() != 0)
+                    if (tempUseSocket[i] == (int)elementManager.GetElementToEnhanceIndex() && (int)elementManager.GetElementToEnhanceIndex() != (int)ElementManager.Element.None)
                     {
-                        check = false;
+                        canInsert = false;
                         break;
                     }
                 }
-                if (check)
+                if (canInsert)
                 {
                     SetSocketElement(elementManager.GetElementToEnhanceIndex(), currSocket);
 
@@ -319,39 +319,39 @@ public class EnhanceManager : MonoBehaviour
             }
             else if (transform.GetChild(i).GetComponent<Image>().sprite == elementFire)
             {
-                if (elementSocket[i - 1] != 1)
+                if (elementSocket[i - 1] != (int)ElementManager.Element.Fire)
                 {
                     PlayerStatue.currency -= elementManager.elementFirePrice;
                     useCurrency += elementManager.elementFirePrice;
                 }
-                elementSocket[i - 1] = 1;
+                elementSocket[i - 1] = (int)ElementManager.Element.Fire;
             }
             else if (transform.GetChild(i).GetComponent<Image>().sprite == elementWater)
             {
-                if (elementSocket[i - 1] != 2)
+                if (elementSocket[i - 1] != (int)ElementManager.Element.Water)
                 {
                     PlayerStatue.currency -= elementManager.elementWaterPrice;
                     useCurrency += elementManager.elementWaterPrice;
                 }
-                elementSocket[i - 1] = 2;
+                elementSocket[i - 1] = (int)ElementManager.Element.Water;
             }
             else if (transform.GetChild(i).GetComponent<Image>().sprite == elementLightning)
             {
-                if (elementSocket[i - 1] != 3)
+                if (elementSocket[i - 1] != (int)ElementManager.Element.Lightning)
                 {
                     PlayerStatue.currency -= elementManager.elementLightningPrice;
                     useCurrency += elementManager.elementLightningPrice;
                 }
-                elementSocket[i - 1] = 3;
+                elementSocket[i - 1] = (int)ElementManager.Element.Lightning;
             }
             else if (transform.GetChild(i).GetComponent<Image>().sprite == elementEarth)
             {
-                if (elementSocket[i - 1] != 4)
+                if (elementSocket[i - 1] != (int)ElementManager.Element.Earth)
                 {
                     PlayerStatue.currency -= elementManager.elementEarthPrice;
                     useCurrency += elementManager.elementEarthPrice;
                 }
-                elementSocket[i - 1] = 4;
+                elementSocket[i - 1] = (int)ElementManager.Element.Earth;
             }
         }
 
