@@ -117,17 +117,16 @@ public class Instruction : MonoBehaviour
     {
         displayInstruction--;
         
-        // Wraps from the first tower page to the last; 6 is AbandonedTower, the highest
-        // InstructionTexture value.
+        // Wraps from the first tower page to the last.
         if (isTower && displayInstruction < 0)
         {
-            displayInstruction = 6;
+            displayInstruction = (int)InstructionTexture.AbandonedTower;
         }
 
         // Elements only have pages 0 and 1, so moving left from 0 wraps to 1.
         if (isElement && displayInstruction < 0)
         {
-            displayInstruction = 1;
+            displayInstruction = (int)ElementTexture.AdvanceElement;
         }
     }
 
@@ -135,13 +134,12 @@ public class Instruction : MonoBehaviour
     {
         displayInstruction++;
 
-        // Keep 6 and 1 in step with the enum sizes if towers or elements are added.
-        if (isTower && displayInstruction > 6)
+        if (isTower && displayInstruction > (int)InstructionTexture.AbandonedTower)
         {
             displayInstruction = 0;
         }
 
-        if (isElement && displayInstruction > 1)
+        if (isElement && displayInstruction > (int)ElementTexture.AdvanceElement)
         {
             displayInstruction = 0;
         }

@@ -47,7 +47,7 @@ public class LevelSelection : MonoBehaviour
     private float colorTimer = 1;
 
     private List<string> hintList;
-    private int count;
+    private int hintIndex;
 
     private Map currDisplayMap;
     private List<string> title;
@@ -79,7 +79,7 @@ public class LevelSelection : MonoBehaviour
         HintDescription();
         // Starting hint index; the integer Random.Range excludes its upper bound, so it never
         // starts on the last hint.
-        count = Random.Range(0, hintList.Count - 1);
+        hintIndex = Random.Range(0, hintList.Count - 1);
         
         // playerProgress[map][level] is 1 when that level is unlocked; the first index follows the
         // Map enum order.
@@ -188,12 +188,12 @@ public class LevelSelection : MonoBehaviour
                 colorTimer = 0;
                 isChangingColor = true;
 
-                if (++count >= hintList.Count)
+                if (++hintIndex >= hintList.Count)
                 {
-                    count = 0;
+                    hintIndex = 0;
                 }
 
-                hintMenu.GetComponent<Text>().text = hintList[count];
+                hintMenu.GetComponent<Text>().text = hintList[hintIndex];
             }
             // Only alpha changes; the Text keeps its colour.
             hintMenu.GetComponent<Text>().color = new Color(hintMenu.GetComponent<Text>().color.r, hintMenu.GetComponent<Text>().color.g, hintMenu.GetComponent<Text>().color.b, colorTimer);
@@ -269,8 +269,7 @@ public class LevelSelection : MonoBehaviour
     {
         currDisplayMap++;
 
-        // 2 is Underground, the last map.
-        if ((int)currDisplayMap > 2)
+        if (currDisplayMap > Map.Underground)
         {
             currDisplayMap = Map.Kingdom;
         }
