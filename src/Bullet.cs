@@ -100,7 +100,7 @@ public class Bullet : MonoBehaviour
             }
         }
 
-        GameObject effect = (GameObject)Instantiate(impactEffect, transform.position, transform.rotation);
+        GameObject effect = Instantiate(impactEffect, transform.position, transform.rotation);
         Destroy(effect, impactEffectLifeTime);
 
         Destroy(gameObject);

@@ -97,21 +97,21 @@ public class ElementManager : MonoBehaviour
     /// </summary>
     public void FireEffect(Transform target)
     {
-        GameObject cache = Instantiate(effectFire, target.position, Quaternion.identity);
-        cache.transform.parent = target;
-        cache.transform.localScale = new Vector3(1f, 1f, 1f);
+        GameObject effect = Instantiate(effectFire, target.position, Quaternion.identity);
+        effect.transform.parent = target;
+        effect.transform.localScale = new Vector3(1f, 1f, 1f);
         // Rotated after parenting, so the -90 degree tilt is relative to the world axes of the
         // freshly placed object.
-        cache.transform.Rotate(-90f, 0f, 0f);
-        Destroy(cache, effectRemainingTime);
+        effect.transform.Rotate(-90f, 0f, 0f);
+        Destroy(effect, effectRemainingTime);
     }
 
     public void ToxicEffect(Transform target)
     {
-        GameObject cache = Instantiate(effectToxic, target.position, Quaternion.identity);
-        cache.transform.parent = target;
-        cache.transform.localScale = new Vector3(1f, 1f, 1f);
-        Destroy(cache, effectRemainingTime);
+        GameObject effect = Instantiate(effectToxic, target.position, Quaternion.identity);
+        effect.transform.parent = target;
+        effect.transform.localScale = new Vector3(1f, 1f, 1f);
+        Destroy(effect, effectRemainingTime);
     }
 
     /// <summary>

@@ -111,7 +111,7 @@ public class ScoreBoard : MonoBehaviour {
             CalculateScore(hp, gold, time);
         }
         // Time is shown in minutes, e.g. 150 seconds gives 2.50.
-        resultDetails.text = "HP Remaining            : " + hp + "\nGolds Remaining       : " + gold + "\nTime Used (Minutes)  : " + string.Format("{0:0.00}", (float)(time/60));
+        resultDetails.text = "HP Remaining            : " + hp + "\nGolds Remaining       : " + gold + "\nTime Used (Minutes)  : " + string.Format("{0:0.00}", time/60);
         gameObject.SetActive(true);
     }
 

@@ -492,8 +492,7 @@ public class Tower : MonoBehaviour
         Collider[] enemies = Physics.OverlapSphere(transform.position, fireRangeBonus, visibleEnemyMask);
         foreach (Collider enemy in enemies)
         {
-            Transform enemyTransform = enemy.transform;
-            enemiesList.Add(enemyTransform);
+            enemiesList.Add(enemy.transform);
         }
 
         // The countdown keeps decreasing below, even with no enemy in range, so a tower that has
@@ -629,8 +628,7 @@ public class Tower : MonoBehaviour
         Collider[] enemies = Physics.OverlapSphere(transform.position, fireRangeBonus, visibleEnemyMask);
         foreach (Collider enemy in enemies)
         {
-            Transform enemyTransform = enemy.transform;
-            enemiesList.Add(enemyTransform);
+            enemiesList.Add(enemy.transform);
         }
 
         if (enemiesList.Count > 0)
@@ -684,8 +682,7 @@ public class Tower : MonoBehaviour
         Collider[] enemies = Physics.OverlapSphere(transform.position, fireRangeBonus, visibleEnemyMask);
         foreach (Collider enemy in enemies)
         {
-            Transform enemyTransform = enemy.transform;
-            enemiesList.Add(enemyTransform);
+            enemiesList.Add(enemy.transform);
         }
 
         for (int i = 0; i < enemiesList.Count; i++)
