@@ -59,7 +59,7 @@ public class ActionManager : MonoBehaviour
     private bool isMutating;
 
     private Confirmation confirmationManager;
-    private bool isDestorying;
+    private bool isDestroying;
 
     /// <summary>
     /// The first instance wins; a later one only logs and leaves instance pointing at the first.
@@ -255,7 +255,7 @@ public class ActionManager : MonoBehaviour
 
         mutateManager.SetMutateTower(currPerformingObjectIndex, currPerformingObjectInstance, mutateTowerUIName);
         mutateManager.SetTowerOneLevel(level);
-        mutateManager.isTowerOneSelected(true);
+        mutateManager.SetTowerOneSelected(true);
 
         mutateManager.SetMutateStatue(true);
         mutateManager.ControlPanel(true);
@@ -268,7 +268,7 @@ public class ActionManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only opens the prompt and records which instance it concerns. isDestorying stays true until
+    /// Only opens the prompt and records which instance it concerns. isDestroying stays true until
     /// SetTowerDestroyStatue(false), because PromptOutUI does not clear it.
     /// </summary>
     public void DestroyTower()
@@ -278,7 +278,7 @@ public class ActionManager : MonoBehaviour
         confirmationManager.message.text = "Confirm Destroy Tower?";
         confirmationManager.SetInstance(currPerformingObjectInstance);
         confirmationManager.PromptOutUI(true);
-        isDestorying = true;
+        isDestroying = true;
     }
 
     /// <summary>
@@ -307,8 +307,8 @@ public class ActionManager : MonoBehaviour
         // true.
         if (isMutating && !mutateManager.GetMutateStatue())
         {
-            mutateManager.isTowerOneSelected(false);
-            mutateManager.isTowerTwoSelected(false);
+            mutateManager.SetTowerOneSelected(false);
+            mutateManager.SetTowerTwoSelected(false);
 
             mutateManager.SetMutateTower(TowerManager.Tower.None, 0, null);
 
@@ -316,7 +316,7 @@ public class ActionManager : MonoBehaviour
             isMutating = false;
         }
 
-        if (isDestorying) {
+        if (isDestroying) {
             confirmationManager.PromptOutUI(false);
         }
 
@@ -505,12 +505,12 @@ public class ActionManager : MonoBehaviour
 
     public void SetTowerDestroyStatue(bool destroy)
     {
-        isDestorying = destroy;
+        isDestroying = destroy;
     }
 
     public bool GetTowerDestroyStatue()
     {
-        return isDestorying;
+        return isDestroying;
     }
 
     /// <summary>

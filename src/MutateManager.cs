@@ -233,7 +233,6 @@ public class MutateManager : MonoBehaviour
 
 						    audioSource.clip = soundManager.noGoldPerformFunction;
 						    audioSource.volume = soundManager.GetSoundVolume();
-						    audioSource.volume = soundManager.GetSoundVolume();
 						    audioSource.Play();
 					    }
 					}
@@ -528,11 +527,11 @@ public class MutateManager : MonoBehaviour
 	}
 
 	// set both variable to determine if any one/two of the towers in the mutate panel is selected
-	public void isTowerOneSelected(bool selected)
+	public void SetTowerOneSelected(bool selected)
 	{
 		towerOneSelected = selected;
 	}
-	public void isTowerTwoSelected(bool selected)
+	public void SetTowerTwoSelected(bool selected)
 	{
 		towerTwoSelected = selected;
 	}

@@ -736,7 +736,7 @@ public class Tower : MonoBehaviour
                     return;
                 }
                 mutateManager.SetTowerTwoLevel(level);
-                mutateManager.isTowerTwoSelected(true);
+                mutateManager.SetTowerTwoSelected(true);
                 mutateManager.SetMutateTower(myIndex, myInstance, "Second_Mutate_Tower");
 
                 isMutating = true;
