@@ -107,9 +107,9 @@ public class LevelSelection : MonoBehaviour
 
         MapDescription();
 
-        // Menu.scene holds the music object carried over from the main menu; when it exists, this
-        // scene's own music is stopped so two tracks do not play.
-        if (Menu.scene != null && backGroundMusic != null)
+        // Menu.carriedMusic holds the music object carried over from the main menu; when it exists,
+        // this scene's own music is stopped so two tracks do not play.
+        if (Menu.carriedMusic != null && backGroundMusic != null)
         {
             backGroundMusic.GetComponent<AudioSource>().Stop();
         }
@@ -228,10 +228,10 @@ public class LevelSelection : MonoBehaviour
     /// </summary>
     public void GoBackMainMenu()
     {
-        if (Menu.scene == null)
+        if (Menu.carriedMusic == null)
         {
-            Menu.scene = backGroundMusic;
-            DontDestroyOnLoad(Menu.scene);
+            Menu.carriedMusic = backGroundMusic;
+            DontDestroyOnLoad(Menu.carriedMusic);
         }
         
         SceneManager.LoadScene("Main_Menu");
@@ -421,8 +421,8 @@ public class LevelSelection : MonoBehaviour
         // starts.
         yield return new WaitForSeconds(0.1f);
 
-        Destroy(Menu.scene);
-        Menu.scene = null;
+        Destroy(Menu.carriedMusic);
+        Menu.carriedMusic = null;
 
         AsyncOperation async = SceneManager.LoadSceneAsync(levelName);
 

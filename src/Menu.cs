@@ -11,7 +11,7 @@ public class Menu : MonoBehaviour
     /// Shared with LevelSelection: the music object kept alive between menu scenes, or null when
     /// none is carried over.
     /// </summary>
-    public static GameObject scene;
+    public static GameObject carriedMusic;
     private SoundManager soundManager;
 
     public GameObject instruction;
@@ -52,10 +52,10 @@ public class Menu : MonoBehaviour
 
         // A carried-over music object already plays, so this scene's own source is stopped to
         // avoid a second track, and the volume setting then follows the carried one.
-        if (scene != null) 
+        if (carriedMusic != null) 
         {
             backGroundMusic.GetComponent<AudioSource>().Stop();
-            backGroundMusic = scene;
+            backGroundMusic = carriedMusic;
         }
     }
 
@@ -76,12 +76,12 @@ public class Menu : MonoBehaviour
 
     public void StartNextScene()
     {
-        if (scene == null)
+        if (carriedMusic == null)
         {
-            scene = backGroundMusic;
+            carriedMusic = backGroundMusic;
             // Only the first scene change marks the music as persistent; later ones reuse the same
             // object.
-            DontDestroyOnLoad(scene);
+            DontDestroyOnLoad(carriedMusic);
         }
         
         SceneManager.LoadScene("Level_Selection");

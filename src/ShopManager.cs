@@ -224,8 +224,6 @@ public class ShopManager : MonoBehaviour
         }
     }
 
-    // Shop Completed
-
     public void CreateMachineGunTower() 
     {
         towerManager.SetTowerToBuild(towerManager.towerMachineGun);

@@ -433,11 +433,11 @@ public class SpawnManager : MonoBehaviour
 
             enemy.GetComponent<Enemy>().SetUseForTest(true);
 
-            bool nextPath = enemy.GetComponent<Enemy>().DetermineNewPath();
+            bool pathFound = enemy.GetComponent<Enemy>().DetermineNewPath();
 
             Destroy(enemy);
 
-            return nextPath;
+            return pathFound;
         }
 
         return false;
